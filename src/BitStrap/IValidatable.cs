@@ -1,0 +1,10 @@
+namespace BitStrap
+{
+	/// <summary>
+	/// Single-method contract; this file defines no behaviour for it.
+	/// </summary>
+	public interface IValidatable
+	{
+		void Validate();
+	}
+}

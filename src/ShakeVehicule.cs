@@ -1,0 +1,8 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class ShakeVehicule : MonoBehaviour {
+	void Start () {
+		
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no behaviour of its own.
+/// </summary>
+public class UITutorialPanel : MonoBehaviour 
+{
+	public UITutorialPanel() {
+	}
+
+	public void Awake () 
+	{
+
+	}
+
+}
