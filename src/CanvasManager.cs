@@ -291,10 +291,10 @@ public class CanvasManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Level-up opens only below max level, after missions are ended, and only from the Default or
+    /// Level-up opens only below max level, after missions are ended, and only from the Home or
     /// Dead game states, never mid-run.
     /// </summary>
     private bool CanOpenLevelUp () {
-        return !PlayerProgressionManager.Instance.IsMaxLevel && MissionManager.Instance.AreMissionsEnded && (GameManager.Instance.State.Value == GameState.Default || GameManager.Instance.State.Value == GameState.Dead);
+        return !PlayerProgressionManager.Instance.IsMaxLevel && MissionManager.Instance.AreMissionsEnded && (GameManager.Instance.State.Value == GameState.Home || GameManager.Instance.State.Value == GameState.Dead);
     }
 }

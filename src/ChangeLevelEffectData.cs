@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameAnalyticsSDK;
 using System;
 using SmartLocalization;
 using SynoNix;

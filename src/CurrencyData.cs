@@ -8,4 +8,5 @@ public class CurrencyData : ScriptableObject
 {
   public CurrencyType     Type;
   public Sprite           UISprite;
+  public Color            Color = Color.white;
 }

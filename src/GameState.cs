@@ -1,7 +1,6 @@
 using DG.Tweening;
 using SynoNix;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Overall game phase; Home is the zero default value.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -73,7 +74,7 @@ public class IAPManager : SynoNix.Singleton<IAPManager>, IStoreListener
 
         if (byPassesStore)
         {
-            CanvasManager.Instance.ShowMessageBox("PURCHASE_CONFIRM_HARD_PACK", () => { FakeBuySuccess(pack); }, confirmation_action_delay: false, refusal_action: () => { error_action.Invoke(PurchaseFailureReason.UserCancelled); });
+            CanvasManager.Instance.ShowMessageBox("PURCHASE_CONFIRM_HARD_PACK", () => { FakeBuySuccess(pack); }, hide_cancel_button: false, cancel_action: () => { error_action.Invoke(PurchaseFailureReason.UserCancelled); });
         }
         else
         {

@@ -180,7 +180,7 @@ public class MissionData : ScriptableObject {
     /// worlds never match.
     /// </summary>
     protected bool IsSameWorld(LevelType current_level) {
-        if (World == WorldType.Any) {
+        if (World == WorldType.All) {
             return true;
         }
         else if (World == WorldType.Sewer && current_level == LevelType.Sewer) {

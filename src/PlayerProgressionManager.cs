@@ -255,9 +255,9 @@ public class PlayerProgressionManager : SynoNix.Singleton<PlayerProgressionManag
         // existing saves are read.
         nextMissionCompleteFlag.Value = (CompleteMissionFlagType)SaveManager.Instance.GetInt("CompleteMissionFlag");
 
-        // A saved AD flag is never kept across sessions. It falls back to paying with hard
+        // A saved Ad flag is never kept across sessions. It falls back to paying with hard
         // currency.
-        if (nextMissionCompleteFlag.Value == CompleteMissionFlagType.AD)
+        if (nextMissionCompleteFlag.Value == CompleteMissionFlagType.Ad)
             nextMissionCompleteFlag.Value = CompleteMissionFlagType.HardCurrency;
 
         HandlePeriodicGift();
@@ -591,9 +591,9 @@ public class PlayerProgressionManager : SynoNix.Singleton<PlayerProgressionManag
 
     public void CompleteMission(MissionData mission_data, Action on_mission_completed_action)
     {
-        // Under the AD flag the mission completes only through the ad callback. If the ad never
+        // Under the Ad flag the mission completes only through the ad callback. If the ad never
         // calls back, nothing is completed or charged.
-        if(nextMissionCompleteFlag.Value == CompleteMissionFlagType.AD)
+        if(nextMissionCompleteFlag.Value == CompleteMissionFlagType.Ad)
         {
             AdManager.Instance.DisplayAd(() => DoCompleteMission(mission_data, on_mission_completed_action), null);
         }

@@ -22,7 +22,7 @@ public class ShieldEffect : ItemEffect<ItemEffectData>
         MainPlayer.Instance.UnapplyEffect(this);
         if (obstacle != null && obstacle.gameObject.tag == "Follower")
         {
-            PursuerManager.Instance.ApplyDamage();
+            PursuerManager.Instance.ApplyDamage(1);
             return true;
         }
         if (obstacle != null)

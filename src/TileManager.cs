@@ -447,8 +447,8 @@ public class TileManager : MonoBehaviour
         }
 
         Tile tile_instance = Instantiate(prefab, position, orientation) as Tile;
-        // Tiles built after the end tile is reached are initialised with canDing false.
-        tile_instance.Initialize(canDing: hasReachedEndTile == false);
+        // Tiles built after the end tile is reached are initialised with can_update_floor false.
+        tile_instance.Initialize(can_update_floor: hasReachedEndTile == false);
 
         if (MustInstantiateTileItems() == true)
         {

@@ -3,7 +3,6 @@ using SynoNix;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = SynoNix.Debug;
 
 /// <summary>
 /// Pause menu listing the current level's missions, with settings, home, resume and replay actions.
@@ -41,7 +40,7 @@ public class UIHUDPausePanel : UICanvasPanel
 
         settingsButton.OnClickAsObservable().Subscribe(_ =>
         {
-            CanvasManager.Instance.OpenModalWindow(settingsPanelPrefab);
+            CanvasManager.Instance.OpenModalWindow(settingsPanelPrefab, false);
         });
 
         homeButton.OnClickAsObservable().Subscribe(_ =>

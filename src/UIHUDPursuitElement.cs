@@ -4,7 +4,6 @@ using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = SynoNix.Debug;
 
 /// <summary>
 /// Shows the chaser's remaining lives while it is active, then plays a fall animation when it stops

@@ -64,9 +64,9 @@ public class UIHUDSpecialItemButton : MonoBehaviour
 
         switch (state)
         {
-            // Only Idle lets the effect be started; every other state locks the button and tracks
+            // Only Ready lets the effect be started; every other state locks the button and tracks
             // the timer.
-            case SpecialEffectState.Idle:
+            case SpecialEffectState.Ready:
                 button.interactable = true;
                 enabled = false;
                 break;

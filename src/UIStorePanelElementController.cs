@@ -27,7 +27,7 @@ public abstract class UIStorePanelElementController : MonoBehaviour
 		panelElement.iconImage.sprite = (icon != null) ? icon : placeholderSprite;
 		panelElement.iconImage.preserveAspect = true;
 		panelElement.currencyText.text = amount.ToString();
-		panelElement.currencyIcon.sprite = currency.Icon;
+		panelElement.currencyIcon.sprite = currency.UISprite;
 		panelElement.currencyIcon.color = currency.Color;
 		panelElement.button.onClick.AddListener( () => OnBuyButtonClicked() );
 	}

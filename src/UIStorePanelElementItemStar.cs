@@ -1,6 +1,5 @@
 using UnityEngine;
 using SynoNix;
-using FloatExtension = SynoNix.FloatExtension;
 using UnityEngine.UI;
 
 /// <summary>

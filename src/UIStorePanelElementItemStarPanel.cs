@@ -1,6 +1,5 @@
 using UnityEngine;
 using SynoNix;
-using FloatExtension = SynoNix.FloatExtension;
 
 public class UIStorePanelElementItemStarPanel : MonoBehaviour
 {

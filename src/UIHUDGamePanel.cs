@@ -1,0 +1,47 @@
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The in-run HUD: score, eggs and distance of the run, the special item buttons and the power-up
+/// timers.
+/// </summary>
+public class UIHUDGamePanel : UICanvasPanel
+{
+	[SerializeField]
+	private Text scoreText;
+	[SerializeField]
+	private Text eggCountText;
+	[SerializeField]
+	private Text distanceText;
+	[SerializeField]
+	private UIHUDSpecialItemsPanel specialItemsPanel;
+	[SerializeField]
+	private UIHUDTimerPanel timerPanel;
+
+	private bool specialItemsResetPending;
+
+	protected void Start()
+	{
+		ScoreManager.Instance.CurrentScore.SubscribeToText(scoreText).AddTo(this);
+		ScoreManager.Instance.EggCount.SubscribeToText(eggCountText).AddTo(this);
+		ScoreManager.Instance.Distance.SubscribeToText(distanceText).AddTo(this);
+	}
+
+	protected void Update()
+	{
+		// The special items panel builds its buttons in its own Start, which runs only once this
+		// panel has been shown; its reset waits until then.
+		if (specialItemsResetPending)
+		{
+			specialItemsResetPending = false;
+			specialItemsPanel.Reset();
+		}
+	}
+
+	public void Reset()
+	{
+		timerPanel.Reset();
+		specialItemsResetPending = true;
+	}
+}

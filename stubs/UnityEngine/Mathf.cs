@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine's Mathf: float maths with Unity's semantics (clamped Lerp, Sign(0) = 1, banker's RoundToInt).
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float NegativeInfinity = float.NegativeInfinity;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+		public static readonly float Epsilon = float.Epsilon;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Asin(float f) { return (float)Math.Asin(f); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Exp(float power) { return (float)Math.Exp(power); }
+		public static float Log(float f) { return (float)Math.Log(f); }
+		public static float Log10(float f) { return (float)Math.Log10(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int value) { return Math.Abs(value); }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+		public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
+		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+		public static float PingPong(float t, float length) { return length - Abs(Repeat(t, length * 2f) - length); }
+
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
+
+		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
+
+		public static float MoveTowards(float current, float target, float max_delta)
+		{
+			return Abs(target - current) <= max_delta ? target : current + Sign(target - current) * max_delta;
+		}
+
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			t = -2f * t * t * t + 3f * t * t;
+			return to * t + from * (1f - t);
+		}
+
+		public static bool Approximately(float a, float b)
+		{
+			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+		}
+
+		public static float SmoothDamp(float current, float target, ref float current_velocity, float smooth_time)
+		{
+			return SmoothDamp(current, target, ref current_velocity, smooth_time, Infinity, Time.deltaTime);
+		}
+
+		// Critically damped spring, as a closed-form step of delta_time.
+		public static float SmoothDamp(float current, float target, ref float current_velocity, float smooth_time, float max_speed, float delta_time)
+		{
+			smooth_time = Max(0.0001f, smooth_time);
+			float omega = 2f / smooth_time;
+			float x = omega * delta_time;
+			float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+			float max_change = max_speed * smooth_time;
+			float change = Clamp(current - target, -max_change, max_change);
+			float original_target = target;
+			target = current - change;
+			float temp = (current_velocity + omega * change) * delta_time;
+			current_velocity = (current_velocity - omega * temp) * decay;
+			float output = target + (change + temp) * decay;
+			if (original_target - current > 0f == output > original_target)
+			{
+				output = original_target;
+				current_velocity = delta_time > 0f ? (output - original_target) / delta_time : 0f;
+			}
+			return output;
+		}
+	}
+}

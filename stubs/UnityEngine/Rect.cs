@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine's Rect: a 2D rectangle from x, y, width and height.
+namespace UnityEngine
+{
+	[System.Serializable]
+	public struct Rect
+	{
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public float xMin { get { return x; } }
+		public float yMin { get { return y; } }
+		public float xMax { get { return x + width; } }
+		public float yMax { get { return y + height; } }
+		public Vector2 position { get { return new Vector2(x, y); } }
+		public Vector2 size { get { return new Vector2(width, height); } }
+
+		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
+	}
+}
