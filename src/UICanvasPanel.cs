@@ -1,33 +1,31 @@
 using UnityEngine;
 
 /// <summary>
-/// A HUD sub-panel that is shown and hidden by switching its GameObject on and off.
+/// A HUD sub-panel with its own Canvas: shown and hidden by switching the Canvas on and off, so the
+/// panel's object stays active and its scripts keep running while hidden.
 /// </summary>
+[RequireComponent(typeof(Canvas))]
 public class UICanvasPanel : MonoBehaviour
 {
-	private bool isVisible;
+	private Canvas canvas;
 
 	public bool IsVisible
 	{
-		get { return isVisible; }
+		get { return canvas.enabled; }
 	}
 
 	protected virtual void Awake()
 	{
-		// Awake runs only once the object is active, so a panel left hidden in its prefab stays
-		// counted as hidden until it is first shown.
-		isVisible = gameObject.activeSelf;
+		canvas = GetComponent<Canvas>();
 	}
 
 	public virtual void Show()
 	{
-		isVisible = true;
-		gameObject.SetActive(true);
+		canvas.enabled = true;
 	}
 
 	public void Hide()
 	{
-		isVisible = false;
-		gameObject.SetActive(false);
+		canvas.enabled = false;
 	}
 }

@@ -100,7 +100,7 @@ namespace UnityEngine
 
 		private static string Tap(string name, int index)
 		{
-			Button button = SceneObjects().Where(go => go.name == name && go.activeInHierarchy)
+			Button button = SceneObjects().Where(go => go.name == name && go.activeInHierarchy && !Canvas.IsHidden(go))
 				.SelectMany(go => go.GetComponents<Button>()).Where(b => b.IsInteractable()).Skip(index - 1).FirstOrDefault();
 			if (button == null)
 			{
@@ -159,7 +159,7 @@ namespace UnityEngine
 		private static string DescribeScreen()
 		{
 			StringBuilder text = new StringBuilder();
-			foreach (GameObject go in SceneObjects().Where(g => g.activeInHierarchy))
+			foreach (GameObject go in SceneObjects().Where(g => g.activeInHierarchy && !Canvas.IsHidden(g)))
 			{
 				foreach (Component component in go.GetComponents<Component>())
 				{

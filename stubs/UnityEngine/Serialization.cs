@@ -37,7 +37,7 @@ namespace UnityEngine
 				bool engine = IsEngineType(level);
 				foreach (FieldInfo field in level.GetFields(Declared))
 				{
-					if (engine ? !field.IsLiteral : (field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsNotSerialized && !field.IsInitOnly && IsSerializable(field.FieldType))
+					if (engine ? !field.IsLiteral : (field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsDefined(typeof(NonSerializedAttribute), false) && !field.IsInitOnly && IsSerializable(field.FieldType))
 					{
 						list.Add(field);
 					}
@@ -72,7 +72,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return IsEngineType(type) || (!type.IsAbstract && (type.Attributes & TypeAttributes.Serializable) != 0 && !type.IsGenericTypeDefinition && type.Namespace != "System" && !(type.Namespace ?? "").StartsWith("System."));
+			return IsEngineType(type) || (!type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericTypeDefinition && type.Namespace != "System" && !(type.Namespace ?? "").StartsWith("System."));
 		}
 
 		internal static object New(Type type)
@@ -181,7 +181,7 @@ namespace UnityEngine
 				for (int i = 0; i < array.Length; i++)
 				{
 					object item = CopyValue(array.GetValue(i), context);
-					new_array.SetValue(item == CopyContext.Skip ? null : item, i);
+					new_array.SetValue(item == CopyContext.Skip ? array.GetValue(i) : item, i);
 				}
 				return new_array;
 			}
