@@ -27,7 +27,7 @@ namespace UnityEngine
 				}
 				if (line == "quit")
 				{
-					return;
+					break;
 				}
 				string answer = Execute(line);
 				if (answer != "")
@@ -36,6 +36,8 @@ namespace UnityEngine
 					output.Flush();
 				}
 			}
+			// The player closes the game (quit, or the end of the input): the behaviours get OnApplicationQuit.
+			Application.Quit();
 		}
 
 		public static string Execute(string line)
