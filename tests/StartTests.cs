@@ -60,13 +60,14 @@ public class PlayRunTests : GameTest
 		Assert.Equal(GameState.Running, GameManager.Instance.State.Value);
 		Assert.Equal("interactable", first["button pauseButton"]);
 
+		// The eggs of the first tile lie in the left lane.
+		Run("key LeftArrow");
 		Run("wait 5");
 		Dictionary<string, string> second = Screen();
 		Assert.True(int.Parse(second["scoreText"]) > int.Parse(first["scoreText"]));
 		Assert.True(int.Parse(second["distanceText"]) > int.Parse(first["distanceText"]));
 		Assert.True(int.Parse(second["eggCountText"]) > 0);
 
-		Run("wait 5");
 		float player_z = MainPlayer.Instance.transform.position.z;
 		Tile[] tiles = Object.FindObjectsOfType<Tile>();
 		Assert.DoesNotContain(tiles, tile => tile is StartTile);

@@ -292,7 +292,7 @@ public static partial class GameAssets
 	/// </summary>
 	private static void BuildStartTile()
 	{
-		StartTile start_tile = MakeTile<StartTile>("StartTile", TileSize.Small, 0, "E0@22", false);
+		StartTile start_tile = MakeTile<StartTile>("StartTile", TileSize.Small, 0, "", false);
 		GameObject root = start_tile.gameObject;
 		root.tag = "StartTile";
 		MakeDecoration("Decoration", TileSize.Small, root);

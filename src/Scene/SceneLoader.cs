@@ -74,6 +74,10 @@ public static class SceneLoader
 
 		BuildCamera();
 
+		// The start tile, where the player waits in the menu; later resets make a new one from the
+		// prefab.
+		SceneCopy(GameAssets.StartTilePrefab, "StartTile");
+
 		BuildCanvas();
 
 		GameObject debug = SceneObject<VersionNumber>("VersionNumber").gameObject;
