@@ -93,7 +93,7 @@ public static class UIPrefabs
 		GameObject near_miss = UI(game, "nearMissPopupPanel");
 		near_miss.AddComponent<Image>();
 		near_miss.AddComponent<AudioSource>().clip = Sound("NearMiss");
-		Label(near_miss, "nearMissText");
+		Label(near_miss, "nearMissText").gameObject.AddComponent<LocalizedText>().Key = "NEAR_MISS";
 		near_miss.AddComponent<UIHUDNearMissPopupPanel>().Set("audioClip", Sound("NearMiss"));
 
 		GameObject resume = UI(hud, "resumeCountdownPanel");

@@ -308,15 +308,6 @@ namespace UnityEngine
 			}
 		}
 
-		private void CollectTree(List<GameObject> tree)
-		{
-			tree.Add(this);
-			foreach (Transform child in transform.children)
-			{
-				child.go.CollectTree(tree);
-			}
-		}
-
 		// Destroy: OnDisable through the subtree, then OnDestroy on every behaviour that woke, then the objects are gone.
 		internal void DestroyTree()
 		{
@@ -328,19 +319,7 @@ namespace UnityEngine
 				activeSelfField = saved;
 			}
 			List<GameObject> tree = new List<GameObject>();
-			CollectTree(tree);
-			foreach (GameObject game_object in tree)
-			{
-				foreach (Component component in game_object.components.ToArray())
-				{
-					MonoBehaviour behaviour = component as MonoBehaviour;
-					if (behaviour != null && behaviour.awoken && !behaviour.isDestroyed)
-					{
-						Coroutines.StopAll(behaviour);
-						Messages.Send(behaviour, "OnDestroy");
-					}
-				}
-			}
+			SendDestroy(tree);
 			Transform parent = transform.parentTransform;
 			if (parent != null)
 			{
@@ -354,6 +333,28 @@ namespace UnityEngine
 					component.MarkDestroyed();
 				}
 				game_object.MarkDestroyed();
+			}
+		}
+
+		// Top down over the children as they are when reached: a child that an OnDestroy above moved out (a pooled object sent back to its pool) lives on, as in Unity.
+		private void SendDestroy(List<GameObject> tree)
+		{
+			tree.Add(this);
+			foreach (Component component in components.ToArray())
+			{
+				MonoBehaviour behaviour = component as MonoBehaviour;
+				if (behaviour != null && behaviour.awoken && !behaviour.isDestroyed)
+				{
+					Coroutines.StopAll(behaviour);
+					Messages.Send(behaviour, "OnDestroy");
+				}
+			}
+			foreach (Transform child in transform.children.ToArray())
+			{
+				if (child.parentTransform == transform)
+				{
+					child.go.SendDestroy(tree);
+				}
 			}
 		}
 
