@@ -41,7 +41,7 @@ public static partial class GameAssets
 			"TownHardBig1", "L0@10 E-1@10 E1@15 B-1@40 J1@40 S-1@70 S0@70 S1@70 F1@100 I0@110");
 		MakeTiles<Tile>(TileSize.Small, 0, false,
 			"TownTransition", "E0@20",
-			"TownStartPursuit", "E1@5 P0@20 B0@45 B-1@55 E-1@25",
+			"TownStartPursuit", "E1@5 P0@20 B-1@34 B1@34 B0@45 B-1@55 E-1@25",
 			"TownPursuitSmall1", "B0@15 B-1@30 B1@45 E1@5 E0@30",
 			"TownPursuitSmall2", "J-1@15 J0@15 J1@15 T0@15 B0@35 S1@50");
 		MakeTiles<Tile>(TileSize.Big, 0, false,

@@ -166,7 +166,7 @@ namespace UnityEngine
 				foreach (Component component in go.GetComponents<Component>())
 				{
 					Behaviour behaviour = component as Behaviour;
-					if (behaviour == null || !behaviour.enabled)
+					if (behaviour == null || !behaviour.enabled || (component is Graphic && ((Graphic)component).color.a <= 0f))
 					{
 						continue;
 					}
@@ -292,6 +292,11 @@ namespace UnityEngine
 			if (type.IsEnum)
 			{
 				return Enum.Parse(type, value, true);
+			}
+			if (typeof(Object).IsAssignableFrom(type))
+			{
+				// An object reference, picked by name as in the inspector's object picker.
+				return value == "null" ? null : Resources.FindObjectsOfTypeAll(type).First(o => o.name == value);
 			}
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
