@@ -19,8 +19,6 @@ public class UIHUDGamePanel : UICanvasPanel
 	[SerializeField]
 	private UIHUDTimerPanel timerPanel;
 
-	private bool specialItemsResetPending;
-
 	protected void Start()
 	{
 		ScoreManager.Instance.CurrentScore.SubscribeToText(scoreText).AddTo(this);
@@ -28,20 +26,9 @@ public class UIHUDGamePanel : UICanvasPanel
 		ScoreManager.Instance.Distance.SubscribeToText(distanceText).AddTo(this);
 	}
 
-	protected void Update()
-	{
-		// The special items panel builds its buttons in its own Start, which runs only once this
-		// panel has been shown; its reset waits until then.
-		if (specialItemsResetPending)
-		{
-			specialItemsResetPending = false;
-			specialItemsPanel.Reset();
-		}
-	}
-
 	public void Reset()
 	{
 		timerPanel.Reset();
-		specialItemsResetPending = true;
+		specialItemsPanel.Reset();
 	}
 }
