@@ -54,17 +54,17 @@ public static partial class GameAssets
 
 		// Button clips in the order of AudioData.ButtonSfxType: Standard, Epic, Reward.
 		Audio = SceneBuild.Asset<AudioData>("AudioData")
-			.Set("ButtonAudioClips", new AudioClip[] { Sound("ButtonStandard"), Sound("ButtonEpic"), Sound("ButtonReward") })
-			.Set("menuMusic", Sound("MenuMusic", 60.0f))
-			.Set("deadMusic", Sound("DeadMusic", 20.0f))
-			.Set("startAudioClip", Sound("StartClip", 2.0f))
+			.Set("ButtonAudioClips", new AudioClip[] { SceneBuild.Sound("ButtonStandard"), SceneBuild.Sound("ButtonEpic"), SceneBuild.Sound("ButtonReward") })
+			.Set("menuMusic", SceneBuild.Sound("MenuMusic", 60.0f))
+			.Set("deadMusic", SceneBuild.Sound("DeadMusic", 20.0f))
+			.Set("startAudioClip", SceneBuild.Sound("StartClip", 2.0f))
 			.Set("timeBetweenMusic", 1.0f)
 			.Set("pausedGameMasterVolume", -30.0f)
 			.Set("musicsByLevels", new AudioData.MusicsByLevel[]
 			{
-				new AudioData.MusicsByLevel { LevelType = LevelType.Town, Musics = new AudioClip[] { Sound("TownMusic1", 90.0f), Sound("TownMusic2", 90.0f) } },
-				new AudioData.MusicsByLevel { LevelType = LevelType.Sewer, Musics = new AudioClip[] { Sound("SewerMusic", 60.0f) } },
-				new AudioData.MusicsByLevel { LevelType = LevelType.Clouds, Musics = new AudioClip[] { Sound("CloudsMusic", 60.0f) } },
+				new AudioData.MusicsByLevel { LevelType = LevelType.Town, Musics = new AudioClip[] { SceneBuild.Sound("TownMusic1", 90.0f), SceneBuild.Sound("TownMusic2", 90.0f) } },
+				new AudioData.MusicsByLevel { LevelType = LevelType.Sewer, Musics = new AudioClip[] { SceneBuild.Sound("SewerMusic", 60.0f) } },
+				new AudioData.MusicsByLevel { LevelType = LevelType.Clouds, Musics = new AudioClip[] { SceneBuild.Sound("CloudsMusic", 60.0f) } },
 			});
 
 		Localization = SceneBuild.Asset<LocalizationData>("LocalizationData");
@@ -97,25 +97,25 @@ public static partial class GameAssets
 	{
 		CurrencyData data = SceneBuild.Asset<CurrencyData>(name);
 		data.Type = type;
-		data.UISprite = Art(name + "Icon");
+		data.UISprite = SceneBuild.Art(name + "Icon");
 		data.Color = color;
 		return data;
 	}
 
 	private static IAPData.HardCurrencyPack HardPack(string key, float money, int hard, bool best_deal)
 	{
-		return new IAPData.HardCurrencyPack { KeyName = key, MoneyAmount = money, HardCurrencyAmount = hard, UISprite = Art(key), BestDeal = best_deal };
+		return new IAPData.HardCurrencyPack { KeyName = key, MoneyAmount = money, HardCurrencyAmount = hard, UISprite = SceneBuild.Art(key), BestDeal = best_deal };
 	}
 
 	private static IAPData.SoftCurrencyPack SoftPack(string key, int hard, int soft)
 	{
-		return new IAPData.SoftCurrencyPack { KeyName = key, HardCurrencyAmount = hard, SoftCurrencyAmount = soft, UISprite = Art(key) };
+		return new IAPData.SoftCurrencyPack { KeyName = key, HardCurrencyAmount = hard, SoftCurrencyAmount = soft, UISprite = SceneBuild.Art(key) };
 	}
 
 	private static EggBoxData MakeEggBox(string name, string title, int count, CurrencyType currency)
 	{
 		EggBoxData box = SceneBuild.Asset<EggBoxData>(name);
-		box.UISprite = Art(name);
+		box.UISprite = SceneBuild.Art(name);
 		box.Name = title;
 		box.Count = count;
 		box.Currency = currency;
@@ -124,6 +124,6 @@ public static partial class GameAssets
 
 	private static LocalizationData.LanguageData LanguageEntry(Language type, string identifier)
 	{
-		return new LocalizationData.LanguageData { Type = type, UISprite = Art("Flag_" + identifier), Identifier = identifier };
+		return new LocalizationData.LanguageData { Type = type, UISprite = SceneBuild.Art("Flag_" + identifier), Identifier = identifier };
 	}
 }

@@ -19,7 +19,7 @@ public static partial class GameAssets
 		hardReward.CurrencyData = HardCurrency;
 		RewardDataEggBox egg_box_reward = SceneBuild.Asset<RewardDataEggBox>("RewardEggBox");
 		egg_box_reward.EggBox = smallEggBox;
-		RewardDataUnlockSpecialItems special_items_reward = SceneBuild.Asset<RewardDataUnlockSpecialItems>("RewardUnlockSpecialItems").Set("uiSprite", Art("UnlockSpecialItems"));
+		RewardDataUnlockSpecialItems special_items_reward = SceneBuild.Asset<RewardDataUnlockSpecialItems>("RewardUnlockSpecialItems").Set("uiSprite", SceneBuild.Art("UnlockSpecialItems"));
 
 		PlayerLevels = SceneBuild.Asset<PlayerLevelData>("PlayerLevelDataPremium");
 		for (int level = 1; level <= 30; level++)
@@ -49,7 +49,7 @@ public static partial class GameAssets
 		PlayerLevels.FirstLoginRewards.Add(new PlayerLevelData.FirstLoginRewardCurrency { Currency = softReward, Amount = 500 });
 		PlayerLevels.FirstLoginRewards.Add(new PlayerLevelData.FirstLoginRewardCurrency { Currency = hardReward, Amount = 5 });
 
-		PlayerLevels.PursuitDistanceCondition = new PlayerLevelData.UnlockDistanceCondition { Distance = 500, UIUnlockTitleLocaKey = "UNLOCK_PURSUIT_TITLE", UIUnlockDescriptionLocaKey = "UNLOCK_PURSUIT_DESCRIPTION", UIUnlockSprite = Art("UnlockPursuit"), AudioClip = Sound("UnlockPursuit") };
+		PlayerLevels.PursuitDistanceCondition = new PlayerLevelData.UnlockDistanceCondition { Distance = 500, UIUnlockTitleLocaKey = "UNLOCK_PURSUIT_TITLE", UIUnlockDescriptionLocaKey = "UNLOCK_PURSUIT_DESCRIPTION", UIUnlockSprite = SceneBuild.Art("UnlockPursuit"), AudioClip = SceneBuild.Sound("UnlockPursuit") };
 		PlayerLevels.ItemDistanceConditions.Add(ItemUnlock(250, magnetEffect));
 		PlayerLevels.ItemDistanceConditions.Add(ItemUnlock(750, doubleScoreEffect));
 		PlayerLevels.ItemDistanceConditions.Add(ItemUnlock(1000, shieldEffect));
@@ -191,7 +191,7 @@ public static partial class GameAssets
 	private static PlayerLevelData.UnlockItemDistanceCondition ItemUnlock(int distance, ItemEffect effect)
 	{
 		string type = effect.TypeEffect.ToString().ToUpperInvariant();
-		return new PlayerLevelData.UnlockItemDistanceCondition { Distance = distance, ItemEffect = effect, UIUnlockTitleLocaKey = "UNLOCK_" + type + "_TITLE", UIUnlockDescriptionLocaKey = "UNLOCK_" + type + "_DESCRIPTION", UIUnlockSprite = Art("Unlock" + type), AudioClip = Sound("Unlock" + type) };
+		return new PlayerLevelData.UnlockItemDistanceCondition { Distance = distance, ItemEffect = effect, UIUnlockTitleLocaKey = "UNLOCK_" + type + "_TITLE", UIUnlockDescriptionLocaKey = "UNLOCK_" + type + "_DESCRIPTION", UIUnlockSprite = SceneBuild.Art("Unlock" + type), AudioClip = SceneBuild.Sound("Unlock" + type) };
 	}
 
 	/// <summary>

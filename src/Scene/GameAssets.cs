@@ -84,18 +84,6 @@ public static partial class GameAssets
 		BuildProgression();
 	}
 
-	private static Sprite Art(string name)
-	{
-		Sprite sprite = new Sprite();
-		sprite.name = name;
-		return sprite;
-	}
-
-	private static AudioClip Sound(string name, float seconds = 1.0f)
-	{
-		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-	}
-
 	private static AnimationCurve Curve()
 	{
 		return new AnimationCurve(new Keyframe(0.0f, 0.0f, 1.0f, 1.0f), new Keyframe(1.0f, 1.0f, 1.0f, 1.0f));

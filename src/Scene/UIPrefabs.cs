@@ -92,15 +92,15 @@ public static class UIPrefabs
 
 		GameObject near_miss = UI(game, "nearMissPopupPanel");
 		near_miss.AddComponent<Image>();
-		near_miss.AddComponent<AudioSource>().clip = Sound("NearMiss");
+		near_miss.AddComponent<AudioSource>().clip = SceneBuild.Sound("NearMiss", 0.5f);
 		Label(near_miss, "nearMissText").gameObject.AddComponent<LocalizedText>().Key = "NEAR_MISS";
-		near_miss.AddComponent<UIHUDNearMissPopupPanel>().Set("audioClip", Sound("NearMiss"));
+		near_miss.AddComponent<UIHUDNearMissPopupPanel>().Set("audioClip", SceneBuild.Sound("NearMiss", 0.5f));
 
 		GameObject resume = UI(hud, "resumeCountdownPanel");
 		UIHUDResumeCountdownPanel resume_panel = resume.AddComponent<UIHUDResumeCountdownPanel>()
 			.Set("text", Label(resume, "text"))
 			.Set("gamePanel", game_panel)
-			.Set("countDownAudioClip", Sound("CountDown"))
+			.Set("countDownAudioClip", SceneBuild.Sound("CountDown", 0.5f))
 			.Set("timerDuration", 3);
 
 		GameObject pause = UI(hud, "pausePanel");
@@ -264,9 +264,9 @@ public static class UIPrefabs
 		GameObject star = UI(SceneBuild.Prefab("itemStar"), null);
 		UIStorePanelElementItemStar item_star = star.AddComponent<UIStorePanelElementItemStar>()
 			.Set("image", star.AddComponent<Image>())
-			.Set("starSprite", Art("Star"))
-			.Set("emptySprite", Art("StarEmpty"))
-			.Set("lockSprite", Art("StarLock"));
+			.Set("starSprite", SceneBuild.Art("Star"))
+			.Set("emptySprite", SceneBuild.Art("StarEmpty"))
+			.Set("lockSprite", SceneBuild.Art("StarLock"));
 
 		GameObject panel = Panel("storePanel");
 		Close(panel);
@@ -293,7 +293,7 @@ public static class UIPrefabs
 		view.LayoutElement = element.AddComponent<LayoutElement>();
 		view.BackgroundImage = element.AddComponent<Image>();
 		view.BestDealImage = Picture(element, "BestDealImage");
-		view.CompletedItemSprite = Art("StoreItemCompleted");
+		view.CompletedItemSprite = SceneBuild.Art("StoreItemCompleted");
 		view.titleText = Label(element, "titleText");
 		view.descriptionText = Label(element, "descriptionText");
 		view.iconImage = Picture(element, "iconImage");
@@ -306,7 +306,7 @@ public static class UIPrefabs
 		view.LockedText = Label(element, "LockedText");
 		view.lockedIcon = Picture(element, "lockedIcon");
 		view.StarPanel = stars.AddComponent<UIStorePanelElementItemStarPanel>().Set("itemStarPrefab", item_star);
-		return element.AddComponent<T>().Set("panelElement", view).Set("placeholderSprite", Art("StorePlaceholder"));
+		return element.AddComponent<T>().Set("panelElement", view).Set("placeholderSprite", SceneBuild.Art("StorePlaceholder"));
 	}
 
 	/// <summary>
@@ -391,7 +391,7 @@ public static class UIPrefabs
 	private static Image Picture(GameObject parent, string name, bool filled = false)
 	{
 		Image image = UI(parent, name).AddComponent<Image>();
-		image.sprite = Art(name);
+		image.sprite = SceneBuild.Art(name);
 		if (filled)
 		{
 			image.type = Image.Type.Filled;
@@ -423,15 +423,4 @@ public static class UIPrefabs
 		button.AddComponent<UICloseLastPanelButton>();
 	}
 
-	private static Sprite Art(string name)
-	{
-		Sprite sprite = new Sprite();
-		sprite.name = name;
-		return sprite;
-	}
-
-	private static AudioClip Sound(string name)
-	{
-		return AudioClip.Create(name, 500, 1, 1000, false);
-	}
 }
