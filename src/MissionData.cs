@@ -90,12 +90,12 @@ public class MissionData : ScriptableObject {
     public virtual void TriggerEventMission(MissionEventType type, ItemEffectType effect_type) {}
 
     /// <summary>
-    /// data holds the saved count as an integer string; anything unparsable starts the mission at
-    /// zero.
+    /// data holds the saved count as GetStringAmount wrote it (seconds of pursuit keep their
+    /// fraction); anything unparsable starts the mission at zero.
     /// </summary>
     public virtual void Initialize(string data) {
-        int current_amount;
-        if (int.TryParse(data, out current_amount)) {
+        float current_amount;
+        if (float.TryParse(data, out current_amount)) {
             currentAmount = current_amount;
         }
         else {
