@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The home screen: starts a run, hands out the pending periodic gift and shows the high score.
+/// The home screen: starts a run, opens the pending egg boxes (the periodic gift first) and shows
+/// the high score.
 /// </summary>
 [RequireComponent(typeof(CanvasRenderer))]
 public class UIMainMenuPanel : MonoBehaviour
@@ -29,7 +30,7 @@ public class UIMainMenuPanel : MonoBehaviour
 
 		giftButton.OnClickAsObservable().Subscribe(_ =>
 		{
-			OpenPeriodicGift();
+			OpenEggBox();
 		});
 
 		PlayerProgressionManager.Instance.HighScore.Subscribe(high_score =>
@@ -41,18 +42,37 @@ public class UIMainMenuPanel : MonoBehaviour
 	protected void OnEnable()
 	{
 		// Refreshed each time the menu comes back on top of the window stack.
-		giftButton.gameObject.SetActive(PlayerProgressionManager.Instance.MustCollectPeriodicGift);
+		giftButton.gameObject.SetActive(PlayerProgressionManager.Instance.EggBoxCount.Value > 0);
 	}
 
-	private void OpenPeriodicGift()
+	protected void Start()
 	{
-		if (!PlayerProgressionManager.Instance.MustCollectPeriodicGift)
+		// Missions completed from the pause panel end at home: the level-up opens here.
+		CanvasManager.Instance.TryOpenLevelUp();
+	}
+
+	private void OpenEggBox()
+	{
+		PlayerProgressionManager progression = PlayerProgressionManager.Instance;
+		if (progression.EggBoxCount.Value <= 0)
 		{
 			return;
 		}
 
-		EggBoxData egg_box = PlayerProgressionManager.Instance.GetPeriodicGiftEggBox();
-		giftButton.gameObject.SetActive(false);
+		// The periodic gift draws under its own cap; the boxes of level-ups and the sewer draw
+		// from all the chances.
+		EggBoxData egg_box;
+		if (progression.MustCollectPeriodicGift)
+		{
+			egg_box = progression.GetPeriodicGiftEggBox();
+		}
+		else
+		{
+			egg_box = IAPManager.Instance.GetRandomEggBox();
+			progression.EggBoxCount.Value -= 1;
+			progression.SaveProgression();
+		}
+		giftButton.gameObject.SetActive(progression.EggBoxCount.Value > 0);
 
 		// No box is drawn when the configured chances do not cover the roll.
 		if (egg_box == null)
