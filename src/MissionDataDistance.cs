@@ -42,4 +42,9 @@ public class MissionDataDistance : MissionData {
             isActive = false;
         }
     }
+
+    // Special items send UseSpecialEffect with their type.
+    public override void TriggerEventMission(MissionEventType type, ItemEffectType effect_type) {
+        TriggerEventMission(type);
+    }
 }

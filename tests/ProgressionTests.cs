@@ -82,6 +82,19 @@ public class MissionTests : ProgressionTest
 	}
 
 	[Fact]
+	public void ADistanceWithoutSpecialItemsStopsCountingOnceOneIsUsed()
+	{
+		MissionDataDistance distance = (MissionDataDistance)Mission(0);
+		distance.CanUseSpecialEgg = false;
+		PlayWithoutObstacles();
+		MissionManager.Instance.TriggerEventMission(MissionEventType.UseSpecialEffect, ItemEffectType.Fly);
+		float completion = distance.Completion;
+		Run("wait 2");
+
+		Assert.Equal(completion, distance.Completion);
+	}
+
+	[Fact]
 	public void InARowNeedsTheLastEventsWithinTheTime()
 	{
 		MissionData eggs = Mission(1);
