@@ -29,7 +29,8 @@ public abstract class UIStorePanelElementController : MonoBehaviour
 		panelElement.currencyText.text = amount.ToString();
 		panelElement.currencyIcon.sprite = currency.UISprite;
 		panelElement.currencyIcon.color = currency.Color;
-		panelElement.button.onClick.AddListener( () => OnBuyButtonClicked() );
+		panelElement.button.onClick.RemoveListener( OnBuyButtonClicked );
+		panelElement.button.onClick.AddListener( OnBuyButtonClicked );
 	}
 
 

@@ -280,11 +280,15 @@ public static class UIPrefabs
 			.Set("softCurrencyPacksContainer", soft_packs.GetComponent<RectTransform>())
 			.Set("hardCurrencyPacksContainer", hard_packs.GetComponent<RectTransform>())
 			.Set("itemElementPrefab", StoreElement<UIStorePanelElementItem>("storeItemElement", item_star))
-			.Set("softCurrencyPackElementPrefab", StoreElement<UIStorePanelElementSoftCurrencyPack>("storeSoftPackElement", item_star))
+			.Set("softCurrencyPackElementPrefab", StoreElement<UIStorePanelElementSoftCurrencyPack>("storeSoftPackElement", item_star, "BUY"))
 			.Set("hardCurrencyPackElementPrefab", StoreElement<UIStorePanelElementHardCurrencyPack>("storeHardPackElement", item_star));
 	}
 
-	private static T StoreElement<T>(string name, UIStorePanelElementItemStar item_star) where T : UIStorePanelElementController
+	/// <summary>
+	/// One store entry. The upgrade label is fixed; the purchase label is fixed only where no
+	/// controller writes it (purchase_key).
+	/// </summary>
+	private static T StoreElement<T>(string name, UIStorePanelElementItemStar item_star, string purchase_key = null) where T : UIStorePanelElementController
 	{
 		GameObject element = UI(SceneBuild.Prefab(name), null);
 		GameObject stars = UI(element, "StarPanel");
@@ -301,7 +305,12 @@ public static class UIPrefabs
 		view.currencyText = Label(view.button.gameObject, "currencyText");
 		view.currencyIcon = Picture(view.button.gameObject, "currencyIcon");
 		view.PurchaseText = Label(view.button.gameObject, "PurchaseText");
+		if (purchase_key != null)
+		{
+			view.PurchaseText.gameObject.AddComponent<LocalizedText>().Key = purchase_key;
+		}
 		view.UpgradeText = Label(view.button.gameObject, "UpgradeText");
+		view.UpgradeText.gameObject.AddComponent<LocalizedText>().Key = "UPGRADE";
 		view.UpgradeDescriptionText = Label(element, "UpgradeDescriptionText");
 		view.LockedText = Label(element, "LockedText");
 		view.lockedIcon = Picture(element, "lockedIcon");

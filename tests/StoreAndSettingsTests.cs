@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Prime31;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class StoreTests : GameTest
+{
+	public StoreTests() : base(debug_build: true)
+	{
+		Run("call CurrencyManager.CheatAddCurrency");
+		Run("tap buySoftCurrencyButton");
+		Run("wait 1");
+	}
+
+	private int Soft
+	{
+		get { return CurrencyManager.Instance.SoftCurrencyAmount.Value; }
+	}
+
+	private int Hard
+	{
+		get { return CurrencyManager.Instance.HardCurrencyAmount.Value; }
+	}
+
+	// The store entry titled so, its view as the player sees it.
+	private static UIStorePanelView Entry(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<UIStorePanelView>().Single(view => view.titleText.text == title);
+	}
+
+	[Fact]
+	public void ItemsUnlockAndUpgradeOnceAClickSoftPacksCostHardAndHardPacksAreNotPaid()
+	{
+		Run("tap button");
+		Run("tap button");
+		Run("wait 1");
+		Assert.Equal(10500 - 300 - 250, Soft);
+		Assert.Equal(1, PlayerProgressionManager.Instance.GetItemProgression(ItemEffectType.Magnet).ItemLevel);
+		Assert.Equal("Upgrade", Entry("Magnet").UpgradeText.text);
+
+		Entry("Handful of eggs").button.Press();
+		Assert.Equal("Buy this pack of eggs?", Screen()["contentText"]);
+		Run("tap okButton");
+		Assert.Equal((1005 - 5, 10500 - 550 + 1000), (Hard, Soft));
+
+		Entry("Pouch of gems").button.Press();
+		Run("wait 1");
+		Assert.Equal("The purchase failed.", Screen()["contentText"]);
+		Assert.Equal(1000, Hard);
+	}
+
+	[Fact]
+	public void AnItemCostsItsUnlockThenEachLevelsPriceAndLosesItsButtonAtTheLastLevel()
+	{
+		for (int i = 0; i < 6; i++)
+		{
+			Entry("Magnet").button.Press();
+		}
+
+		Assert.Equal(10500 - 300 - 250 - 500 - 1000 - 2000 - 4000, Soft);
+		Assert.False(Entry("Magnet").button.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SpecialItemsUpgradeOnlyUpToTheirAvailableLevel()
+	{
+		Assert.Equal("Reach level 4 to unlock", Entry("Rocket").LockedText.text);
+		Assert.False(Entry("Rocket").button.gameObject.activeSelf);
+
+		Run("tap closeButton");
+		Run("wait 1");
+		Run("call PlayerProgressionManager.UnlockItems");
+		Run("tap buySoftCurrencyButton");
+		int[] costs = ItemManager.Instance.ItemSpecialEffectDatas.First(data => data.ItemEffectPrefab.TypeEffect == ItemEffectType.Fly).UpgradeCosts;
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.Equal(costs[i].ToString(), Entry("Rocket").currencyText.text);
+			Entry("Rocket").button.Press();
+		}
+
+		Assert.Equal(10500 - costs.Take(4).Sum(), Soft);
+		Assert.Equal("Reach level 16 to unlock", Entry("Rocket").LockedText.text);
+		Assert.False(Entry("Rocket").button.gameObject.activeSelf);
+	}
+}
