@@ -28,10 +28,10 @@ public class NotificationsManager : SynoNix.Singleton<NotificationsManager>
 	{
 		Initialize();
 
-		notificationsAreEnabled.Subscribe(ToggleNotifications);
-
 		// We need to do that in case the app has never been executed
 		notificationsAreEnabled.Value = 	SaveManager.Instance.GetBool("LocalNotifications", true);
+
+		notificationsAreEnabled.Subscribe(ToggleNotifications);
 	}
 
 	private void Initialize()

@@ -28,15 +28,16 @@ public class UIHUDMissionPanelElement : MonoBehaviour
 			PlayerProgressionManager.Instance.CompleteMission(missionData, Refresh);
 		});
 
-		// The price follows the completion flag and the button follows the player's hard currency.
+		// The price follows the completion flag, the button the player's hard currency and the
+		// description the language.
 		PlayerProgressionManager.Instance.CompleteMissionFlag.Subscribe(_ => Refresh()).AddTo(this);
 		CurrencyManager.Instance.HardCurrencyAmount.Subscribe(_ => Refresh()).AddTo(this);
+		LocalizationManager.Instance.CurrentLanguage.Subscribe(_ => Refresh()).AddTo(this);
 	}
 
 	public void Initialize(MissionData mission_data)
 	{
 		missionData = mission_data;
-		descriptionText.text = missionData.GetDescription();
 		Refresh();
 	}
 
@@ -47,6 +48,7 @@ public class UIHUDMissionPanelElement : MonoBehaviour
 			return;
 		}
 
+		descriptionText.text = missionData.GetDescription();
 		bool is_completed = missionData.IsCompleted.Value;
 		progressImage.fillAmount = is_completed ? 1f : Mathf.Clamp(missionData.Completion, 0f, 1f);
 		completedGameObject.SetActive(is_completed);

@@ -87,3 +87,50 @@ public class StoreTests : GameTest
 		Assert.False(Entry("Rocket").button.gameObject.activeSelf);
 	}
 }
+
+public class SettingsTests : GameTest
+{
+	public SettingsTests() : base(debug_build: true)
+	{
+	}
+
+	[Fact]
+	public void TheLanguageChangesEveryTextAndTheNotificationsSwitchIsSaved()
+	{
+		Run("call PlayerProgressionManager.CompleteTutorials");
+		Run("tap playButton");
+		Run("wait 4");
+		Run("tap pauseButton");
+		Run("tap settingsButton");
+		Run("tap languageButtonFrench");
+		Assert.Equal("Notifications : activées", Screen()["notificationsText"]);
+		Assert.Equal("interactable", Screen()["button languageButtonEnglish"]);
+
+		Run("tap notificationsButton");
+		Assert.Equal("Notifications : désactivées", Screen()["notificationsText"]);
+		Assert.Equal(0, PlayerPrefs.GetInt("LocalNotifications"));
+
+		Run("tap closeButton");
+		Assert.Equal("Saute 5 fois", Screen()["descriptionText"]);
+	}
+}
+
+public class NotificationsTests : GameTest
+{
+	[Fact]
+	public void TwoNotificationsAreScheduledAtStartAndOffIsKeptAfterARestart()
+	{
+		Assert.Equal(new[] { "Time to run!", "Your eggs are waiting" }, EtceteraAndroid.ScheduledNotifications.Values.Select(n => n.title));
+		Assert.Equal(EtceteraAndroid.ScheduledNotifications.Keys.First(), PlayerPrefs.GetInt("NextDayNotificationIndex"));
+
+		NotificationsManager.Instance.NotificationsAreEnabled.Value = false;
+		Assert.Empty(EtceteraAndroid.ScheduledNotifications);
+
+		Start();
+		Assert.False(NotificationsManager.Instance.NotificationsAreEnabled.Value);
+		Assert.Empty(EtceteraAndroid.ScheduledNotifications);
+
+		NotificationsManager.Instance.NotificationsAreEnabled.Value = true;
+		Assert.Equal(2, EtceteraAndroid.ScheduledNotifications.Count);
+	}
+}
