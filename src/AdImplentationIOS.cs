@@ -14,10 +14,21 @@ public class AdImplentationIOS : MonoBehaviour, IAdImplementation
 
     public void DisplayAd(System.Action on_completed, System.Action on_error)
     {
+        this.successAction = on_completed;
+        this.errorAction = on_error;
+        if (this.canLoadInterstitial)
+        {
+            Supersonic.Agent.showRewardedVideo();
+        }
+        else
+        {
+            this.errorAction();
+        }
     }
     public void Initialize()
     {
         Debug.Log("AdImplentationIOS.Initialize");
+        Supersonic.Agent.initRewardedVideo(this.appKey, SystemInfo.deviceUniqueIdentifier);
     }
 
     protected void OnApplicationPause(bool isPaused)
@@ -26,9 +37,21 @@ public class AdImplentationIOS : MonoBehaviour, IAdImplementation
 
     protected void OnEnable()
     {
+        SupersonicEvents.onRewardedVideoInitSuccessEvent += RewardedVideoInitSuccessEvent;
+        SupersonicEvents.onRewardedVideoInitFailEvent += RewardedVideoInitFailEvent;
+        SupersonicEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
+        SupersonicEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
+        SupersonicEvents.onVideoAvailabilityChangedEvent += VideoAvailabilityChangedEvent;
+        SupersonicEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
     }
     protected void OnDisable()
     {
+        SupersonicEvents.onRewardedVideoInitSuccessEvent -= RewardedVideoInitSuccessEvent;
+        SupersonicEvents.onRewardedVideoInitFailEvent -= RewardedVideoInitFailEvent;
+        SupersonicEvents.onRewardedVideoAdOpenedEvent -= RewardedVideoAdOpenedEvent;
+        SupersonicEvents.onRewardedVideoAdClosedEvent -= RewardedVideoAdClosedEvent;
+        SupersonicEvents.onVideoAvailabilityChangedEvent -= VideoAvailabilityChangedEvent;
+        SupersonicEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoAdRewardedEvent;
     }
     private void RewardedVideoInitSuccessEvent()
     {

@@ -134,3 +134,31 @@ public class NotificationsTests : GameTest
 		Assert.Equal(2, EtceteraAndroid.ScheduledNotifications.Count);
 	}
 }
+
+public class AdTests : GameTest
+{
+	public AdTests() : base(debug_build: true)
+	{
+	}
+
+	[Theory]
+	[InlineData(null)]
+	[InlineData("Android")]
+	[InlineData("IPhonePlayer")]
+	public void WithNoAdThePanelReportsCompletionOrError(string platform)
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
+		Start();
+		int completed = 0, failed = 0;
+
+		AdManager.Instance.DisplayAd(() => completed++, () => failed++);
+		Run("wait 1");
+		Run("tap __debugOKButton");
+		AdManager.Instance.DisplayAd(() => completed++, () => failed++);
+		Run("wait 1");
+		Run("tap closeButton");
+
+		Assert.Equal((1, 1), (completed, failed));
+		Assert.Equal(platform != null, AdManager.Instance.GetComponentInChildren<IAdImplementation>() != null);
+	}
+}

@@ -42,6 +42,12 @@ namespace UnityEngine
 		{
 			get { return true; }
 		}
+
+		// The device's id: here the machine's name.
+		public static string deviceUniqueIdentifier
+		{
+			get { return System.Environment.MachineName; }
+		}
 	}
 
 	public static class Input
