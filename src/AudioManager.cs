@@ -68,11 +68,15 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Mutes (false) or restores (true) the sound effects.
+	/// Mutes (false) or restores (true) the sound effects, as a mixer's SFX group does: every
+	/// AudioSource of the scene but the music's.
 	/// </summary>
 	public void ToggleAudioMixerSfxVolume(bool is_on)
 	{
-		this.sfxSource.volume = is_on ? 1.0f : 0.0f;
+		foreach (AudioSource source in FindObjectsOfType<AudioSource>())
+		{
+			source.mute = !is_on && source != this.musicSource;
+		}
 	}
 
 	private void PlayMusic(AudioClip music, bool loops)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Prime31;
@@ -160,5 +159,84 @@ public class AdTests : GameTest
 
 		Assert.Equal((1, 1), (completed, failed));
 		Assert.Equal(platform != null, AdManager.Instance.GetComponentInChildren<IAdImplementation>() != null);
+	}
+}
+
+public class AudioTests : GameTest
+{
+	public AudioTests() : base(debug_build: true)
+	{
+	}
+
+	private void WaitFor(Func<bool> condition)
+	{
+		for (int i = 0; i < 30 && !condition(); i++)
+		{
+			Run("wait 1");
+		}
+	}
+
+	private static string[] Played(AudioSource source)
+	{
+		return source.Played.Select(clip => clip == null ? null : clip.name).ToArray();
+	}
+
+	[Fact]
+	public void StartClipLevelMusicsButtonSoundsAndSfxDownWhileDead()
+	{
+		AudioSource[] manager = AudioManager.Instance.GetComponents<AudioSource>();
+		AudioSource canvas = CanvasManager.Instance.GetComponent<AudioSource>();
+		AudioSource player = MainPlayer.Instance.GetComponent<AudioSource>();
+		Run("wait 2");
+		Assert.Contains("StartClip", Played(manager[1]));
+
+		Run("call PlayerProgressionManager.CompleteTutorials");
+		Run("set CheatManager.enabled true");
+		Run("key S");
+		Run("wait 1");
+		Run("tap playButton");
+		Assert.Equal("ButtonEpic", Played(canvas).Last());
+		WaitFor(() => TileManager.Instance.CurrentLevelData.Type == LevelType.Sewer);
+		Run("wait 1");
+		Assert.Equal("SewerMusic", Played(manager[0]).Last());
+
+		WaitFor(() => GameManager.Instance.State.Value == GameState.Dead);
+		Assert.True(player.mute && canvas.mute);
+		Assert.False(manager[0].mute);
+
+		// Dead in the sewer; the revive panel's button, once paid, does this, and the player comes
+		// back in town.
+		GameManager.Instance.Revive();
+		WaitFor(() => GameManager.Instance.State.Value == GameState.Running);
+		Assert.StartsWith("TownMusic", Played(manager[0]).Last());
+		Assert.False(player.mute || canvas.mute);
+	}
+}
+
+public class AnalyticsTests : GameTest
+{
+	public AnalyticsTests() : base(debug_build: true)
+	{
+	}
+
+	[Fact]
+	public void EventsAndTheTransactionAreLoggedWithTheirData()
+	{
+		TextWriter output = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Run("tap buyHardCurrencyButton");
+			UnityEngine.Object.FindObjectsOfType<UIStorePanelView>().Single(view => view.titleText.text == "Pouch of gems").button.Press();
+			FakeStore.ApprovePurchase("hard_small");
+		}
+		finally
+		{
+			Console.SetOut(output);
+		}
+
+		Assert.Contains("Analytics transaction hard_small 0.99 USD", log.ToString());
+		Assert.Contains("Analytics event ConsumeHardCurrencyPack {Pack: hard_small, NewHardCurrencyAmount: 25}", log.ToString());
 	}
 }
