@@ -48,6 +48,8 @@ public class GameManager : SynoNix.Singleton<GameManager>
 
 		if(CheatManager.Instance.Data.QuickStart)
 		{
+			// One frame first, so every other Start (the canvas, the HUD, the level) has run.
+			yield return null;
 			yield return PlayGame();
 		}
 	}

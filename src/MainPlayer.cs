@@ -102,16 +102,15 @@ public class MainPlayer : MonoBehaviour
 		// The shadow shows only while the current movement state reports being grounded.
 		shadow.SetActive (movement.CurrentState.IsGrounded);
 
-		if (isInvulnerable)
+		// Only the revive's invulnerability (the one with an Fx) runs out; the cheat's lasts.
+		if (isInvulnerable && invulnerableFxInstance != null)
 		{
 			// The timer counts up from zero, which Revive sets; with invulnerableTime 5 the window
 			// closes about five seconds after revival.
 			invulnerableTimer += Time.deltaTime;
 			if (invulnerableTimer >= invulnerableTime)
 			{
-				isInvulnerable = false;
-				// Cheat-granted invulnerability from Start never creates this Fx, so the timer
-				// must not reach this line in that case.
+				isInvulnerable = CheatManager.Instance.Data.InvinciblePlayer;
 				Destroy (invulnerableFxInstance.gameObject);
 			}
 		}

@@ -244,6 +244,10 @@ public class TileManager : MonoBehaviour
             // ---
 
             // Decor tiles
+            if (tile_decoration == null)
+            {
+                continue;
+            }
             tile_decoration.ToggleFloorVisibility(tile_index <= visibility_indices.Floor);
             tile_decoration.TogglePropsVisibility(tile_index <= visibility_indices.Props);
 
