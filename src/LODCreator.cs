@@ -199,6 +199,7 @@ public class LODCreator : MonoBehaviour
 
     private void SaveTile(GameObject game_object, string path)
     {
+        UnityEditor.PrefabUtility.CreatePrefab(path, game_object);
     }
 
     private Mesh MergeRoad(TileDecoration tile)
@@ -285,6 +286,7 @@ public class LODCreator : MonoBehaviour
 
     private void SaveMesh(string tile_name, Mesh mesh, string folder)
     {
+        UnityEditor.AssetDatabase.CreateAsset(mesh, System.IO.Path.Combine(folder, mesh.name + ".asset"));
     }
 
     private void SetupBuildingsLaneLOD(string lane_name, Transform buildings_transform)

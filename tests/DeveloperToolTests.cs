@@ -73,4 +73,33 @@ public class DeveloperToolTests : GameTest
 		Run("wait 0.1");
 		Assert.True(pin == null);
 	}
+
+	[Fact]
+	public void OptimizeTileSavesTheMergedCopyAndClearFolderRemovesItsMeshes()
+	{
+		// The editor's paths are relative to the project folder: here the test's own folder.
+		string project = Environment.CurrentDirectory;
+		Environment.CurrentDirectory = Directory.CreateDirectory(DataPath).FullName;
+		try
+		{
+			string folder = "Assets/__ChickenTown/Resources/Tiles/Town/Decoration/Small/TownDecorationSource_Optimized";
+			Assert.Equal("called LODCreator.OptimizeTile", Run("call LODCreator.OptimizeTile"));
+
+			Transform copy = Object.FindObjectsOfType<TileDecoration>().Single(tile => tile.name == "TownDecorationSource_Optimized").transform;
+			Assert.Null(copy.Find("Buildings/Right"));
+			Assert.Null(copy.Find("Props/Left"));
+			Assert.Equal(16, copy.Find("Buildings/Left_LOD/MeshBuildings_Left_LOD_1").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+			Assert.Equal(2, copy.Find("Buildings/LOD/Building_03").GetComponent<LODGroup>().GetLODs().Length);
+			Assert.Equal(new[] { "MeshBuildings_Left_LOD_0.asset", "MeshBuildings_Left_LOD_1.asset", "MeshBuildings_Right_LOD_0.asset", "MeshBuildings_Right_LOD_1.asset", "MeshProps_Placeholder.asset" },
+				Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(name => name));
+			Assert.Contains("m_Mesh: MeshProps_Placeholder", File.ReadAllText(folder + ".prefab"));
+
+			Run("call LODCreator.ClearFolder");
+			Assert.False(Directory.Exists(folder));
+		}
+		finally
+		{
+			Environment.CurrentDirectory = project;
+		}
+	}
 }

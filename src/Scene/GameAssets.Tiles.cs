@@ -214,7 +214,8 @@ public static partial class GameAssets
 		MakeDecoration("CloudsDecorationSmall", TileSize.Small);
 		MakeDecoration("CloudsDecorationBig", TileSize.Big);
 
-		// What LODCreator optimizes: buildings (child 0 is LOD0) and props on each side.
+		// What LODCreator optimizes: buildings (child 0 is LOD0) and props on each side, and a far
+		// building of the "LOD" lane, which keeps its LOD group.
 		LodSourceTile = Prefab<TileDecoration>("TownDecorationSource");
 		GameObject source = LodSourceTile.gameObject;
 		GameObject source_buildings = source.Child("Buildings");
@@ -227,6 +228,7 @@ public static partial class GameAssets
 			Model(lane.Child("Building_02", new Vector3(x, 0.0f, 40.0f)), "LOD0", new Vector3(0.0f, 5.0f, 0.0f), new Vector3(6.0f, 10.0f, 8.0f));
 			Model(source_props.Child(side), "Bench", new Vector3(x * 0.6f, 0.3f, 25.0f), new Vector3(1.5f, 0.6f, 0.5f));
 		}
+		Model(source_buildings.Child("LOD").Child("Building_03", new Vector3(12.0f, 0.0f, 70.0f)), "LOD0", new Vector3(0.0f, 6.0f, 0.0f), new Vector3(6.0f, 12.0f, 8.0f));
 	}
 
 	/// <summary>
