@@ -1,0 +1,429 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A run in a development build, the tutorials done. With seed 7 the first tile (z 60) holds eggs in
+/// the left lane from z 70, eggs in the right lane from z 85 and a block in the middle lane at z 95.
+/// </summary>
+public abstract class RunTest : GameTest
+{
+	protected RunTest() : base(debug_build: true)
+	{
+		Run("call PlayerProgressionManager.CompleteTutorials");
+	}
+
+	protected MainPlayer Player
+	{
+		get { return MainPlayer.Instance; }
+	}
+
+	protected float LaneSize
+	{
+		get { return OptionsManager.Instance.Data.LaneSize; }
+	}
+
+	protected void Play()
+	{
+		Assert.Equal("tapped playButton", Run("tap playButton"));
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+	}
+
+	// Every tile of the new run is the given one: the track is rebuilt with the forced tile by a replay.
+	protected void PlayOn(string tile)
+	{
+		Run("set TileManager.__debugForcedTilePrefab " + tile);
+		Play();
+		Run("tap pauseButton");
+		Run("tap replayButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Cinematic);
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+	}
+
+	protected void RunTo(float z)
+	{
+		RunWhile(() => Player.transform.position.z < z);
+	}
+
+	protected void RunWhile(System.Func<bool> condition)
+	{
+		for (int frame = 0; frame < 3000 && condition(); frame++)
+		{
+			Run("wait 0.03");
+		}
+		Assert.False(condition());
+	}
+}
+
+public class ControlsTests : RunTest
+{
+	[Fact]
+	public void ArrowsAndSwipesChangeLaneJumpAndSlide()
+	{
+		Play();
+		BoxCollider body = Player.GetComponent<BoxCollider>();
+		float height = body.size.y;
+
+		Run("key LeftArrow");
+		Run("wait 0.6");
+		Assert.Equal(-LaneSize, Player.transform.position.x, 3);
+		Run("swipe right");
+		Run("wait 0.6");
+		Assert.Equal(0.0f, Player.transform.position.x, 3);
+
+		Run("key UpArrow");
+		Run("wait 0.3");
+		Assert.True(Player.transform.position.y > 1.0f);
+		Run("wait 1");
+		Assert.Equal(0.0f, Player.transform.position.y);
+		Assert.IsType<RunningState>(Player.Movement.CurrentState);
+
+		Run("swipe down");
+		Run("wait 0.2");
+		Assert.IsType<SlidingState>(Player.Movement.CurrentState);
+		Assert.True(body.size.y < height);
+		Run("wait 1");
+		Assert.IsType<RunningState>(Player.Movement.CurrentState);
+		Assert.Equal(height, body.size.y);
+
+		// Down in the air dives into a slide on landing.
+		Run("key UpArrow");
+		Run("wait 0.2");
+		Run("key DownArrow");
+		Run("wait 0.4");
+		Assert.Equal(0.0f, Player.transform.position.y);
+		Assert.IsType<SlidingState>(Player.Movement.CurrentState);
+	}
+
+	[Theory]
+	[InlineData("LeftArrow", -1)]
+	[InlineData("RightArrow", 1)]
+	public void TheLaneStopsAtTheSide(string key, int side)
+	{
+		Play();
+		for (int i = 0; i < 3; i++)
+		{
+			Run("key " + key);
+			Run("wait 0.6");
+		}
+		Assert.Equal(side, Player.Movement.CurrentLane.Value);
+		Assert.Equal(side * LaneSize, Player.transform.position.x, 3);
+	}
+}
+
+public class NearMissTests : RunTest
+{
+	[Fact]
+	public void DodgingTheBlockAtTheLastMomentAddsTheBonus()
+	{
+		// Level 3 has a near-miss mission; scores count times the level.
+		Run("set PlayerProgressionManager.__levelReset 3");
+		Run("call PlayerProgressionManager.ResetPlayerLevel");
+		Play();
+		MissionData near_miss = MissionManager.Instance.Missions.Value.Single(mission => mission.Type == MissionEventType.DodgeBarely);
+		RunTo(91.0f);
+		int score = ScoreManager.Instance.CurrentScore.Value;
+
+		Run("key LeftArrow");
+		Run("wait 0.5");
+		Assert.True(ScoreManager.Instance.CurrentScore.Value - score >= Player.Movement.ScoreByDodge * 3);
+		Assert.True(Screen().ContainsKey("nearMissText"));
+		Assert.Equal(1.0f / 3.0f, near_miss.Completion, 3);
+		Assert.True(Player.IsAlive.Value);
+	}
+}
+
+public class ObstacleTests : RunTest
+{
+	[Fact]
+	public void RunningIntoTheBlockKills()
+	{
+		Play();
+		RunWhile(() => Player.IsAlive.Value);
+
+		Assert.IsType<DeadState>(Player.Movement.CurrentState);
+		Assert.Equal("Died", Player.GetComponent<AudioSource>().clip.name);
+		Assert.InRange(Player.transform.position.z, 94.0f, 95.0f);
+	}
+
+	[Fact]
+	public void HittingTheBlockSideTurnsBackToThePreviousLane()
+	{
+		Play();
+		Run("key LeftArrow");
+		RunTo(94.9f);
+		Run("key RightArrow");
+		Run("wait 0.2");
+		Assert.Equal(-1, Player.Movement.CurrentLane.Value);
+		Run("wait 0.5");
+		Assert.Equal(-LaneSize, Player.transform.position.x, 3);
+		Assert.True(Player.IsAlive.Value);
+	}
+
+	[Fact]
+	public void TheSewerDeathFloorKillsInAHole()
+	{
+		// The sewer item of the cheats lies on the start tile; every sewer tile has holes in the
+		// right lane from z 20 to 26.
+		Run("call PlayerProgressionManager.RemoveFirstRun");
+		Run("set CheatManager.enabled true");
+		Run("key S");
+		Run("set TileManager.__debugForcedTilePrefab SewerHoles");
+		Play();
+		RunWhile(() => TileManager.Instance.CurrentLevelData.Type != LevelType.Sewer || !Player.Input.enabled || Player.transform.position.z < 70.0f);
+		Run("key RightArrow");
+		RunWhile(() => Player.IsAlive.Value);
+		Assert.InRange(Player.transform.position.z, 80.0f, 86.0f);
+	}
+
+	[Fact]
+	public void ACrouchZoneKeepsTheSlideUnderTheBar()
+	{
+		// Bars in every lane at z 30 of each tile, their crouch zones from z 29.25.
+		PlayOn("TownMediumSmall2");
+		RunTo(84.5f);
+		Run("key DownArrow");
+		RunTo(91.0f);
+		Assert.IsType<SlidingState>(Player.Movement.CurrentState);
+		RunTo(95.0f);
+		Assert.True(Player.IsAlive.Value);
+	}
+}
+public class EggTests : RunTest
+{
+	private int EggScore
+	{
+		get { return ScoreManager.Instance.CurrentScore.Value - ScoreManager.Instance.DistanceScore.Value; }
+	}
+
+	[Fact]
+	public void RunningThroughAnEggLineCollectsItsEggsAndReturnsThemToThePool()
+	{
+		Play();
+		EggPath line = Object.FindObjectsOfType<EggPath>().Single(path => path.transform.position == new Vector3(-LaneSize, 0.0f, 70.0f));
+		Egg[] eggs = line.GetComponentsInChildren<Egg>();
+		Assert.Equal(6, eggs.Length);
+
+		Run("key LeftArrow");
+		RunTo(84.0f);
+		Assert.Equal(6, ScoreManager.Instance.EggCount.Value);
+		Assert.Equal(6, EggScore);
+		Assert.Equal("6", Screen()["eggCountText"]);
+		Run("wait 1");
+		Assert.Equal(0, line.transform.childCount);
+		Assert.All(eggs, egg => Assert.Same(PoolManager.Instance.transform.Find("Pools/Egg"), egg.transform.parent));
+	}
+
+	[Fact]
+	public void EggsCountTimesTheLevelAndTheDoubleScoreBonus()
+	{
+		// Every tile the first one: six eggs in the left lane at z 10 of the tile, an item spawner
+		// (at the spawn chance) in that lane at z 45.
+		Run("set PlayerProgressionManager.__levelReset 3");
+		Run("call PlayerProgressionManager.ResetPlayerLevel");
+		Run("set CheatData.UnlockItems true");
+		Run("set CheatData.ForcedItem DoubleScoreItem");
+		PlayOn("TownEasySmall1");
+		Run("key LeftArrow");
+		RunTo(100.0f);
+		Assert.Equal(6, ScoreManager.Instance.EggCount.Value);
+		Assert.Equal(6 * 3, EggScore);
+
+		RunWhile(() => ScoreManager.Instance.DoubleScoreBonus.Value == 1);
+		int eggs = ScoreManager.Instance.EggCount.Value;
+		int egg_score = EggScore;
+		RunTo(Player.transform.position.z + 40.0f);
+		Assert.Equal(eggs + 6 * 2, ScoreManager.Instance.EggCount.Value);
+		Assert.Equal(egg_score + 6 * 2 * 3, EggScore);
+	}
+}
+
+public class ReviveTests : RunTest
+{
+	private Dictionary<string, string> DieAndSeeTheOffer()
+	{
+		RunWhile(() => !Player.IsAlive.Value);
+		RunWhile(() => Player.IsAlive.Value);
+		Run("wait 2.5");
+		return Screen();
+	}
+
+	[Fact]
+	public void PayingOneGemRevivesThePlayerInvulnerableAndTheRunGoesOn()
+	{
+		Run("call PlayerProgressionManager.RemoveFirstRun");
+		Play();
+		Dictionary<string, string> offer = DieAndSeeTheOffer();
+		Assert.Equal("1", offer["TextElement"]);
+		Assert.Equal("interactable", offer["button skipReviveButton"]);
+
+		Run("tap ButtonElement");
+		Assert.Equal(4, CurrencyManager.Instance.HardCurrencyAmount.Value);
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+		Assert.True(Player.IsAlive.Value);
+		Assert.True(Player.IsInvulnerable);
+		Assert.IsType<RunningState>(Player.Movement.CurrentState);
+		float z = Player.transform.position.z;
+		Run("wait 3");
+		Assert.True(Player.transform.position.z > z + 20.0f);
+		Assert.True(Screen().ContainsKey("button pauseButton"));
+		Run("wait 3");
+		Assert.False(Player.IsInvulnerable);
+	}
+
+	[Fact]
+	public void TheReviveCostDoublesAndCannotBeClickedWhenUnaffordable()
+	{
+		Run("call PlayerProgressionManager.RemoveFirstRun");
+		Play();
+		Assert.Equal("1", DieAndSeeTheOffer()["TextElement"]);
+		Run("tap ButtonElement");
+		Assert.Equal("2", DieAndSeeTheOffer()["TextElement"]);
+		Run("tap ButtonElement");
+		Assert.Equal(2, CurrencyManager.Instance.HardCurrencyAmount.Value);
+
+		Dictionary<string, string> offer = DieAndSeeTheOffer();
+		Assert.Equal("4", offer["TextElement"]);
+		Assert.Equal("not interactable", offer["button ButtonElement"]);
+	}
+
+	[Fact]
+	public void TheFirstRunOffersNoRevive()
+	{
+		Play();
+		Dictionary<string, string> screen = DieAndSeeTheOffer();
+		Assert.False(screen.ContainsKey("button ButtonElement"));
+		Assert.Equal("interactable", screen["button replayButton"]);
+		Assert.Equal(0, PlayerPrefs.GetInt("IsFirstRun"));
+
+		Run("tap replayButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+		Assert.Equal("1", DieAndSeeTheOffer()["TextElement"]);
+	}
+}
+
+public class EndOfRunTests : RunTest
+{
+	[Fact]
+	public void SkipAndTimeoutOpenTheSummaryThenReplayAndHome()
+	{
+		// Six eggs in the left lane, then a barrier there at z 150.
+		Run("call PlayerProgressionManager.RemoveFirstRun");
+		Play();
+		Run("key LeftArrow");
+		RunWhile(() => Player.IsAlive.Value);
+		Run("wait 2.5");
+		Run("tap skipReviveButton");
+		Run("wait 0.5");
+		int score = ScoreManager.Instance.CurrentScore.Value;
+		Dictionary<string, string> summary = Screen();
+		Assert.Equal("Score: " + score, summary["scoreText"]);
+		Assert.Equal("Eggs: 6", summary["eggCountText"]);
+		Assert.Equal("Distance: " + ScoreManager.Instance.Distance.Value + " m", summary["distanceText"]);
+		Assert.Equal("High score: " + score, summary["highScoreText"]);
+		Assert.Equal(506, CurrencyManager.Instance.SoftCurrencyAmount.Value);
+		Assert.Equal(score, PlayerPrefs.GetInt("HighScore"));
+		Assert.Equal("6", PlayerPrefs.GetString("MissionsProgression").Split('/')[1]);
+
+		// A shorter run, the block in the middle lane of the first tile: the high score stays.
+		Run("set TileManager.__debugForcedTilePrefab TownEasySmall1");
+		Run("tap replayButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+		Assert.Equal(0, ScoreManager.Instance.EggCount.Value);
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Dead);
+		Run("wait 0.5");
+		Assert.True(ScoreManager.Instance.CurrentScore.Value < score);
+		Assert.Equal("High score: " + score, Screen()["highScoreText"]);
+
+		Run("tap homeButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Home);
+		Run("wait 1");
+		Assert.Equal("interactable", Screen()["button playButton"]);
+		Assert.Equal(score, PlayerProgressionManager.Instance.HighScore.Value);
+	}
+}
+
+public class PauseTests : RunTest
+{
+	[Fact]
+	public void PauseListsTheMissionsAndResumeCountsDownThenReplayAndHome()
+	{
+		Play();
+		Run("tap pauseButton");
+		Assert.Equal(0.0f, Time.timeScale);
+		Assert.Equal(3, Run("screen").Split('\n').Count(line => line.StartsWith("text descriptionText")));
+		float z = Player.transform.position.z;
+		Run("wait 1");
+		Assert.Equal(z, Player.transform.position.z);
+
+		Run("tap resumeButton");
+		Run("wait 0.2");
+		Assert.Equal("3", Screen()["text"]);
+		Assert.Equal(GameState.Paused, GameManager.Instance.State.Value);
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+		Assert.Equal(1.0f, Time.timeScale);
+		Run("wait 1");
+		Assert.True(Player.transform.position.z > z);
+
+		Run("tap pauseButton");
+		Run("tap replayButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Cinematic);
+		Assert.True(Player.transform.position.z < z);
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
+
+		Run("tap pauseButton");
+		Run("tap homeButton");
+		RunWhile(() => GameManager.Instance.State.Value != GameState.Home);
+		Run("wait 1");
+		Assert.Equal("interactable", Screen()["button playButton"]);
+	}
+}
+
+public class WindowStackTests : RunTest
+{
+	[Fact]
+	public void EscapeClosesTheStoreBackToTheMenuAndTheMessageBoxRunsItsButtons()
+	{
+		Run("tap buySoftCurrencyButton");
+		Run("wait 0.5");
+		Assert.False(Screen().ContainsKey("button playButton"));
+		Run("key Escape");
+		Run("wait 0.5");
+		Assert.Equal("interactable", Screen()["button playButton"]);
+
+		// The soft pack's buy button asks first.
+		Run("tap buyHardCurrencyButton");
+		Run("wait 0.5");
+		List<string> lines = Run("screen").Split('\n').ToList();
+		int soft_pack = lines.Take(lines.IndexOf("text titleText: Handful of eggs")).Count(line => line == "button button (interactable)") + 1;
+		Run("tap button " + soft_pack);
+		Run("wait 0.1");
+		Assert.Equal("Buy this pack of eggs?", Screen()["contentText"]);
+		Run("tap cancelButton");
+		Run("wait 0.1");
+		Assert.False(Screen().ContainsKey("contentText"));
+		Assert.Equal(500, CurrencyManager.Instance.SoftCurrencyAmount.Value);
+		Run("tap button " + soft_pack);
+		Run("tap okButton");
+		Run("wait 0.1");
+		Assert.Equal(1500, CurrencyManager.Instance.SoftCurrencyAmount.Value);
+	}
+
+	[Fact]
+	public void ClosingTheLastPanelBringsBackTheHudInGame()
+	{
+		Play();
+		Run("tap pauseButton");
+		Run("tap settingsButton");
+		Run("wait 0.1");
+		Dictionary<string, string> settings = Screen();
+		Assert.True(settings.ContainsKey("button languageButtonFrench"));
+		Assert.False(settings.ContainsKey("button resumeButton"));
+
+		Run("key Escape");
+		Run("wait 0.1");
+		Assert.Equal("interactable", Screen()["button resumeButton"]);
+		Assert.Equal(GameState.Paused, GameManager.Instance.State.Value);
+	}
+}
