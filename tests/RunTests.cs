@@ -24,6 +24,12 @@ public abstract class RunTest : GameTest
 		get { return OptionsManager.Instance.Data.LaneSize; }
 	}
 
+	// The score but the distance's share: eggs and bonuses.
+	protected int BonusScore
+	{
+		get { return ScoreManager.Instance.CurrentScore.Value - ScoreManager.Instance.DistanceScore.Value; }
+	}
+
 	protected void Play()
 	{
 		Assert.Equal("tapped playButton", Run("tap playButton"));
@@ -123,11 +129,11 @@ public class NearMissTests : RunTest
 		Play();
 		MissionData near_miss = MissionManager.Instance.Missions.Value.Single(mission => mission.Type == MissionEventType.DodgeBarely);
 		RunTo(91.0f);
-		int score = ScoreManager.Instance.CurrentScore.Value;
+		Assert.Equal(0, BonusScore);
 
 		Run("key LeftArrow");
 		Run("wait 0.5");
-		Assert.True(ScoreManager.Instance.CurrentScore.Value - score >= Player.Movement.ScoreByDodge * 3);
+		Assert.Equal(Player.Movement.ScoreByDodge * 3, BonusScore);
 		Assert.True(Screen().ContainsKey("nearMissText"));
 		Assert.Equal(1.0f / 3.0f, near_miss.Completion, 3);
 		Assert.True(Player.IsAlive.Value);
@@ -192,11 +198,6 @@ public class ObstacleTests : RunTest
 }
 public class EggTests : RunTest
 {
-	private int EggScore
-	{
-		get { return ScoreManager.Instance.CurrentScore.Value - ScoreManager.Instance.DistanceScore.Value; }
-	}
-
 	[Fact]
 	public void RunningThroughAnEggLineCollectsItsEggsAndReturnsThemToThePool()
 	{
@@ -208,7 +209,7 @@ public class EggTests : RunTest
 		Run("key LeftArrow");
 		RunTo(84.0f);
 		Assert.Equal(6, ScoreManager.Instance.EggCount.Value);
-		Assert.Equal(6, EggScore);
+		Assert.Equal(6, BonusScore);
 		Assert.Equal("6", Screen()["eggCountText"]);
 		Run("wait 1");
 		Assert.Equal(0, line.transform.childCount);
@@ -228,14 +229,14 @@ public class EggTests : RunTest
 		Run("key LeftArrow");
 		RunTo(100.0f);
 		Assert.Equal(6, ScoreManager.Instance.EggCount.Value);
-		Assert.Equal(6 * 3, EggScore);
+		Assert.Equal(6 * 3, BonusScore);
 
 		RunWhile(() => ScoreManager.Instance.DoubleScoreBonus.Value == 1);
 		int eggs = ScoreManager.Instance.EggCount.Value;
-		int egg_score = EggScore;
+		int score = BonusScore;
 		RunTo(Player.transform.position.z + 40.0f);
 		Assert.Equal(eggs + 6 * 2, ScoreManager.Instance.EggCount.Value);
-		Assert.Equal(egg_score + 6 * 2 * 3, EggScore);
+		Assert.Equal(score + 6 * 2 * 3, BonusScore);
 	}
 }
 
