@@ -4,8 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A run in a development build, the tutorials done. With seed 7 the first tile (z 60) holds eggs in
-/// the left lane from z 70, eggs in the right lane from z 85 and a block in the middle lane at z 95.
+/// A run in a development build, the tutorials done. The start tile ends at z 60. Played on
+/// TownEasySmall1 every tile, 60 long, holds six eggs in the left lane from z 10, six in the right
+/// lane from z 25, a block in the middle lane at z 35 and an item spawner in the left lane at z 45.
 /// </summary>
 public abstract class RunTest : GameTest
 {
@@ -126,7 +127,7 @@ public class NearMissTests : RunTest
 		// Level 3 has a near-miss mission; scores count times the level.
 		Run("set PlayerProgressionManager.__levelReset 3");
 		Run("call PlayerProgressionManager.ResetPlayerLevel");
-		Play();
+		PlayOn("TownEasySmall1");
 		MissionData near_miss = MissionManager.Instance.Missions.Value.Single(mission => mission.Type == MissionEventType.DodgeBarely);
 		RunTo(91.0f);
 		Assert.Equal(0, BonusScore);
@@ -145,7 +146,7 @@ public class ObstacleTests : RunTest
 	[Fact]
 	public void RunningIntoTheBlockKills()
 	{
-		Play();
+		PlayOn("TownEasySmall1");
 		RunWhile(() => Player.IsAlive.Value);
 
 		Assert.IsType<DeadState>(Player.Movement.CurrentState);
@@ -156,7 +157,7 @@ public class ObstacleTests : RunTest
 	[Fact]
 	public void HittingTheBlockSideTurnsBackToThePreviousLane()
 	{
-		Play();
+		PlayOn("TownEasySmall1");
 		Run("key LeftArrow");
 		RunTo(94.9f);
 		Run("key RightArrow");
@@ -201,7 +202,7 @@ public class EggTests : RunTest
 	[Fact]
 	public void RunningThroughAnEggLineCollectsItsEggsAndReturnsThemToThePool()
 	{
-		Play();
+		PlayOn("TownEasySmall1");
 		EggPath line = Object.FindObjectsOfType<EggPath>().Single(path => path.transform.position == new Vector3(-LaneSize, 0.0f, 70.0f));
 		Egg[] eggs = line.GetComponentsInChildren<Egg>();
 		Assert.Equal(6, eggs.Length);
@@ -219,8 +220,7 @@ public class EggTests : RunTest
 	[Fact]
 	public void EggsCountTimesTheLevelAndTheDoubleScoreBonus()
 	{
-		// Every tile the first one: six eggs in the left lane at z 10 of the tile, an item spawner
-		// (at the spawn chance) in that lane at z 45.
+		// The item spawners give the double score at their spawn chance.
 		Run("set PlayerProgressionManager.__levelReset 3");
 		Run("call PlayerProgressionManager.ResetPlayerLevel");
 		Run("set CheatData.UnlockItems true");
@@ -309,10 +309,12 @@ public class EndOfRunTests : RunTest
 	[Fact]
 	public void SkipAndTimeoutOpenTheSummaryThenReplayAndHome()
 	{
-		// Six eggs in the left lane, then a barrier there at z 150.
+		// The six eggs in the left lane, then the block in the middle one.
 		Run("call PlayerProgressionManager.RemoveFirstRun");
-		Play();
+		PlayOn("TownEasySmall1");
 		Run("key LeftArrow");
+		RunTo(86.0f);
+		Run("key RightArrow");
 		RunWhile(() => Player.IsAlive.Value);
 		Run("wait 2.5");
 		Run("tap skipReviveButton");
@@ -327,8 +329,7 @@ public class EndOfRunTests : RunTest
 		Assert.Equal(score, PlayerPrefs.GetInt("HighScore"));
 		Assert.Equal("6", PlayerPrefs.GetString("MissionsProgression").Split('/')[1]);
 
-		// A shorter run, the block in the middle lane of the first tile: the high score stays.
-		Run("set TileManager.__debugForcedTilePrefab TownEasySmall1");
+		// A run without eggs scores less: the high score stays.
 		Run("tap replayButton");
 		RunWhile(() => GameManager.Instance.State.Value != GameState.Running);
 		Assert.Equal(0, ScoreManager.Instance.EggCount.Value);
