@@ -197,6 +197,7 @@ public class ObstacleTests : RunTest
 		Assert.True(Player.IsAlive.Value);
 	}
 }
+
 public class EggTests : RunTest
 {
 	[Fact]
