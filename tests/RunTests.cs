@@ -219,6 +219,23 @@ public class EggTests : RunTest
 	}
 
 	[Fact]
+	public void LaneSwitchAndJumpPathsPlaceTheirEggs()
+	{
+		// A lane switch from the middle lane at z 3, a jump arc in the right lane at z 45.
+		PlayOn("TownMediumSmall1");
+		EggPath[] paths = Object.FindObjectsOfType<EggPath>().OrderBy(path => path.transform.position.z).ToArray();
+		Vector3[] lane_switch = paths.First(path => path.name == "EggPathX").GetComponentsInChildren<Egg>().Select(egg => egg.transform.position).ToArray();
+		Vector3[] arc = paths.First(path => path.name == "EggPathT").GetComponentsInChildren<Egg>().Select(egg => egg.transform.position).ToArray();
+
+		Assert.Equal(8, lane_switch.Length);
+		Assert.Equal(0.0f, lane_switch[0].x);
+		Assert.Equal(LaneSize, lane_switch[7].x, 3);
+		Assert.Equal(5, arc.Length);
+		Assert.Equal(0.0f, arc[0].y, 3);
+		Assert.True(arc[2].y > 1.0f);
+	}
+
+	[Fact]
 	public void EggsCountTimesTheLevelAndTheDoubleScoreBonus()
 	{
 		// The item spawners give the double score at their spawn chance.
