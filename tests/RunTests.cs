@@ -169,6 +169,25 @@ public class ObstacleTests : RunTest
 	}
 
 	[Fact]
+	public void HittingTheSideOfTheOncomingCarCountsTheBump()
+	{
+		// Level 20 has the bump mission. Bars in every lane at z 30 of each tile; a car comes down
+		// the left lane to meet the player at z 35.
+		Run("set PlayerProgressionManager.__levelReset 20");
+		Run("call PlayerProgressionManager.ResetPlayerLevel");
+		PlayOn("TownMediumSmall2");
+		MissionData bump = MissionManager.Instance.Missions.Value.Single(mission => mission.Type == MissionEventType.BumpOnMovingObstacle);
+		RunTo(84.5f);
+		Run("key DownArrow");
+		RunTo(94.8f);
+		Run("key LeftArrow");
+		Run("wait 0.5");
+		Assert.Equal(0, Player.Movement.CurrentLane.Value);
+		Assert.True(Player.IsAlive.Value);
+		Assert.Equal(1.0f, bump.Completion);
+	}
+
+	[Fact]
 	public void TheSewerDeathFloorKillsInAHole()
 	{
 		// The sewer item of the cheats lies on the start tile; every sewer tile has holes in the
