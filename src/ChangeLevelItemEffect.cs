@@ -56,6 +56,7 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
     protected TileManager.LevelGenerationOptions levelGenerationOptions;
 
     Vector3 previousScale;
+    Transform scaledTransform;
     Tweener playerScaleTweener;
 
     protected Trolley trolleyInstance;
@@ -167,7 +168,7 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
         {
             playerScaleTweener.Kill();
         }
-        MainPlayer.Instance.MovingTransform.localScale = previousScale;
+        scaledTransform.localScale = previousScale;
         return PreFadeOutRoutineInternal();
     }
 
@@ -211,8 +212,10 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
 
     void ScalePlayer()
     {
-        // Saved so PreFadeOutRoutine can restore the scale.
-        previousScale = MainPlayer.Instance.MovingTransform.localScale;
-        playerScaleTweener = MainPlayer.Instance.MovingTransform.DOScale(playerTargetScale, playerTargetScaleDuration);
+        // Saved so PreFadeOutRoutine can restore the scale of this transform, even once a trolley
+        // has become the moving transform.
+        scaledTransform = MainPlayer.Instance.MovingTransform;
+        previousScale = scaledTransform.localScale;
+        playerScaleTweener = scaledTransform.DOScale(playerTargetScale, playerTargetScaleDuration);
     }
 }

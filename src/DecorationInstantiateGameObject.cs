@@ -81,7 +81,8 @@ public class DecorationInstantiateGameObject : MonoBehaviour
 	
 	private void ReturnInstanceToPool()
 	{
-		if(instance != null)
+		// One returned at the end of its life span is in its pool already.
+		if(instance != null && instance.transform.parent == transform)
 		{
 			// A delay of 0 returns it immediately.
 			instance.ReturnToPool(0.0f);

@@ -54,7 +54,11 @@ public class FlyEffect : ItemSpecialEffect<FlyEffectData>
             Destroy(loopFxInstance.gameObject);
         }
 
-        ResetPlayer();
+        // Only a flight under way has a player to put back (a Refill cancels the idle effect too).
+        if (state.Value == SpecialEffectState.InUse)
+        {
+            ResetPlayer();
+        }
     }
 
     /// <summary>

@@ -66,6 +66,8 @@ public class MidasEffect : ItemSpecialEffect<ItemSpecialEffectData>
                 instance.ReturnToPool();
             }
         }
+        // Returned once: the next use fills the list anew.
+        replacementInstances.Clear();
     }
 
     void InstantiateReplacementObject(Vector3 position)

@@ -53,7 +53,8 @@ public class StartTile : Tile {
 
 	protected void OnDestroy() {
 		mustStopMovingObjects = false;
-		if (movingObjectInstance != null) {
+		// One that ended its move is in its pool already.
+		if (movingObjectInstance != null && movingObjectInstance.transform.parent == transform) {
 			movingObjectInstance.ReturnToPool(0);
 		}
 	}

@@ -8,7 +8,8 @@ public class TileItemSpawner : MonoBehaviour {
 	private PooledObject itemInstance;
 
 	protected void OnDestroy() {
-		if (itemInstance != null) { itemInstance.ReturnToPool(0f); }
+		// A picked item is back in its pool already.
+		if (itemInstance != null && itemInstance.transform.parent == transform) { itemInstance.ReturnToPool(0f); }
 	}
 
 	public void SpawnItem() {

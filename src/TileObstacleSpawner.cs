@@ -40,7 +40,8 @@ public class TileObstacleSpawner : MonoBehaviour {
 	}
 
 	protected void OnDestroy() {
-		if (obstacleInstance != null) { obstacleInstance.ReturnToPool(); }
+		// An obstacle destroyed on the way (shield, Midas, chaser) is back in its pool already.
+		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
 	}
 
 	protected void OnApplicationQuit() {
