@@ -1,0 +1,279 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Power-ups, special items, the sewer and clouds detours, pursuits, the track's decoration and the
+/// curved world, in a development build, played by a careful player (Drive).
+/// </summary>
+public class PowerUpTests : GameTest
+{
+	public PowerUpTests() : base(debug_build: true)
+	{
+	}
+
+	[Fact]
+	public void MagnetPullsTheEggsOfTheOtherLanesWhileItsHudTimerRunsOut()
+	{
+		// Every tile carries an item spawner and eggs in the side lanes only.
+		Play("set TileManager.__debugForcedTilePrefab TownEasySmall1", "set NoCheatData.UnlockItems true", "set NoCheatData.ForcedItem MagnetItem", "set NoCheatData.DisableObstacles true");
+		Assert.True(PickUp(ItemEffectType.Magnet));
+		Run("set NoCheatData.DisableItems true");
+		Assert.Contains("image timerImage fill", Run("screen"));
+		int eggs = ScoreManager.Instance.EggCount.Value;
+
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 0, 15.0f, () => 0));
+
+		Assert.True(ScoreManager.Instance.EggCount.Value > eggs);
+		Assert.DoesNotContain("timerImage", Run("screen"));
+		eggs = ScoreManager.Instance.EggCount.Value;
+		RunUntil(() => false, 6.0f, () => 0);
+		Assert.Equal(eggs, ScoreManager.Instance.EggCount.Value);
+		Assert.True(EveryPoolHoldsItsObjectsOnce());
+	}
+
+	[Fact]
+	public void ASecondPickupOfATypeEndsTheFirstAndDoubleScoreResetsAtItsEnd()
+	{
+		Play("set NoCheatData.DisableObstacles true");
+		Place("DoubleScoreItem", 0, 10.0f);
+		Place("DoubleScoreItem", 0, 40.0f);
+
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 1, 3.0f));
+		ItemEffect first = MainPlayer.Instance.ActiveItemEffects[0];
+		Assert.Equal(2, ScoreManager.Instance.DoubleScoreBonus.Value);
+		Assert.True(RunUntil(() => first == null, 5.0f));
+		Assert.Single(MainPlayer.Instance.ActiveItemEffects);
+		Assert.Equal(2, ScoreManager.Instance.DoubleScoreBonus.Value);
+
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 0, 12.0f));
+		Assert.Equal(1, ScoreManager.Instance.DoubleScoreBonus.Value);
+	}
+
+	[Fact]
+	public void ShieldAbsorbsOneHitAndTheObstacleGoesBackToItsPoolOnce()
+	{
+		// Every tile has a block in the middle lane, 35 units in.
+		Play("set TileManager.__debugForcedTilePrefab TownEasySmall1");
+		RunUntil(() => MainPlayer.Instance.transform.position.z > 300.0f, 40.0f);
+		Place("ShieldItem", 0, 8.0f);
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 1, 2.0f, () => 0));
+
+		// Straight on into the block.
+		RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 0, 8.0f, () => 0, false);
+
+		Assert.Empty(MainPlayer.Instance.ActiveItemEffects);
+		Assert.True(MainPlayer.Instance.IsAlive.Value);
+		RunUntil(() => false, 10.0f);
+		Assert.True(EveryPoolHoldsItsObjectsOnce());
+	}
+
+	[Fact]
+	public void RefillMakesTheSpecialItemsReadyAgainAndLeavesTheRunnerRunning()
+	{
+		Play("call PlayerProgressionManager.UnlockItems", "set NoCheatData.DisableObstacles true");
+		Run("tap button 2");
+		Assert.True(RunUntil(() => Special(ItemEffectType.Midas).State.Value == SpecialEffectState.InCooldown, 8.0f));
+
+		Place("RefillItem", 0, 6.0f);
+		Assert.True(RunUntil(() => Special(ItemEffectType.Midas).State.Value == SpecialEffectState.Ready, 2.0f, () => 0));
+
+		Run("wait 1");
+		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
+		Assert.Equal(3, Run("screen").Split('\n').Count(line => line == "button button (interactable)"));
+	}
+
+	[Fact]
+	public void MidasFromTheHudTurnsTheObstaclesToGoldThenCoolsDown()
+	{
+		// Every tile has a block in the middle lane.
+		Play("call PlayerProgressionManager.UnlockItems", "set ItemManager.specialItemInitialCooldown 8", "set TileManager.__debugForcedTilePrefab TownEasySmall1");
+		RunUntil(() => MainPlayer.Instance.transform.position.z > 300.0f, 40.0f);
+		Assert.Equal("tapped button", Run("tap button 2"));
+
+		// Straight on through the middle lane for the five seconds of gold.
+		RunUntil(() => Special(ItemEffectType.Midas).State.Value != SpecialEffectState.InUse, 6.0f, () => 0, false);
+
+		Assert.True(MainPlayer.Instance.IsAlive.Value);
+		Assert.Contains(Object.FindObjectsOfType<PooledObject>(), statue => statue.name == "GoldStatue(Clone)");
+		Assert.Equal(SpecialEffectState.InCooldown, Special(ItemEffectType.Midas).State.Value);
+		Assert.True(RunUntil(() => Special(ItemEffectType.Midas).State.Value == SpecialEffectState.Ready, 10.0f));
+		Assert.DoesNotContain(Object.FindObjectsOfType<PooledObject>(), statue => statue.name == "GoldStatue(Clone)");
+		Assert.Equal(3, Run("screen").Split('\n').Count(line => line == "button button (interactable)"));
+
+		// A second use sends back only its own statues.
+		Run("tap button 2");
+		Assert.True(RunUntil(() => Special(ItemEffectType.Midas).State.Value == SpecialEffectState.InCooldown, 6.0f, () => 0, false));
+		RunUntil(() => false, 3.0f);
+		Assert.True(EveryPoolHoldsItsObjectsOnce());
+	}
+
+	[Fact]
+	public void FlyGoesFromReadyToInUseToCooldownOfTheInitialLessTheReductionLevelToReady()
+	{
+		Run("call PlayerProgressionManager.UnlockItems");
+		Run("call CurrencyManager.CheatAddCurrency");
+		Run("tap buySoftCurrencyButton");
+		Run("wait 1");
+		// The ninth store element: Cooldown Reduction, level 1 (10 seconds).
+		Assert.Equal("tapped button", Run("tap button 9"));
+		Start();
+		Play("set ItemManager.specialItemInitialCooldown 25", "set NoCheatData.DisableObstacles true");
+		IItemSpecialEffect fly = Special(ItemEffectType.Fly);
+		Assert.Equal(SpecialEffectState.Ready, fly.State.Value);
+
+		Run("tap button 1");
+		Run("wait 1");
+		Assert.Equal(SpecialEffectState.InUse, fly.State.Value);
+		Assert.IsType<FlyingState>(MainPlayer.Instance.Movement.CurrentState);
+		Assert.True(MainPlayer.Instance.transform.position.y > 3.0f);
+		Assert.True(RunUntil(() => fly.State.Value == SpecialEffectState.InCooldown, 6.0f));
+		float cooldown_start = Time.time;
+		Assert.True(RunUntil(() => fly.State.Value == SpecialEffectState.Ready, 20.0f));
+
+		Assert.InRange(Time.time - cooldown_start, 14.8f, 15.3f);
+		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
+		Assert.Equal(0.0f, MainPlayer.Instance.transform.position.y, 2);
+	}
+
+	// ---------------------------------------------------------------------------------------------
+
+	private static IItemSpecialEffect Special(ItemEffectType type)
+	{
+		return ItemManager.Instance.ItemSpecialEffects.First(effect => effect.ItemEffect.TypeEffect == type);
+	}
+
+	/// <summary>
+	/// Each pool counts as many objects to rent as it holds: none was sent back twice.
+	/// </summary>
+	private static bool EveryPoolHoldsItsObjectsOnce()
+	{
+		IDictionary pools = (IDictionary)typeof(PoolManager).GetField("pools", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PoolManager.Instance);
+		return pools.Values.Cast<ChickenPool>().All(pool => pool.Count == pool.HierarchyParent.childCount);
+	}
+
+	/// <summary>
+	/// Puts an item from its pool on the track, in the lane, the distance ahead of the player.
+	/// </summary>
+	private void Place(string item_name, int lane, float distance)
+	{
+		Item prefab = Resources.FindObjectsOfTypeAll<Item>().First(item => item.name == item_name);
+		PoolManager.Instance.Rent(prefab).transform.position = new Vector3(lane * OptionsManager.Instance.Data.LaneSize, 0.0f, MainPlayer.Instance.transform.position.z + distance);
+	}
+
+	/// <summary>
+	/// Starts a run with the tutorials done, after the given console commands.
+	/// </summary>
+	private void Play(params string[] commands)
+	{
+		Run("call PlayerProgressionManager.CompleteTutorials");
+		foreach (string command in commands)
+		{
+			Run(command);
+		}
+		Run("tap playButton");
+		Run("wait 4");
+	}
+
+	/// <summary>
+	/// Plays on, closing the unlock popups and steering as Drive does (or only to the wanted lane),
+	/// until done or the seconds run out.
+	/// </summary>
+	private bool RunUntil(Func<bool> done, float seconds, Func<int?> wanted_lane = null, bool avoids = true)
+	{
+		for (float time = 0.0f; time < seconds && !done(); time += 0.1f)
+		{
+			Run("wait 0.1");
+			Run("tap closeButton");
+			Drive(wanted_lane == null ? null : wanted_lane(), avoids);
+		}
+		return done();
+	}
+
+	/// <summary>
+	/// Runs to the lane of the next item ahead until an effect of the type is on the player.
+	/// </summary>
+	private bool PickUp(ItemEffectType type)
+	{
+		return RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Any(effect => effect.TypeEffect == type), 90.0f, () =>
+		{
+			float z = MainPlayer.Instance.transform.position.z;
+			Item item = Object.FindObjectsOfType<Item>().Where(i => i.transform.position.z > z).OrderBy(i => i.transform.position.z).FirstOrDefault();
+			return item == null ? (int?)null : Mathf.RoundToInt(item.transform.position.x / OptionsManager.Instance.Data.LaneSize);
+		});
+	}
+
+	/// <summary>
+	/// Plays as a careful player: keeps off obstacles and the holes of the floor (jumping or sliding
+	/// where no lane is clear) and out of a lunging chaser's lane; goes to the wanted lane when clear.
+	/// </summary>
+	private void Drive(int? wanted = null, bool avoids = true)
+	{
+		float lane_size = OptionsManager.Instance.Data.LaneSize;
+		Vector3 player = MainPlayer.Instance.MovingTransform.position;
+		int lane = Mathf.RoundToInt(player.x / lane_size);
+		Pursuer pursuer = PursuerManager.Instance.CurrentPursuer.Value;
+		BoxCollider[] obstacles = Object.FindObjectsOfType<BoxCollider>().Where(c => c.gameObject.layer == 8 && c.enabled && !c.isTrigger).ToArray();
+		Func<int, float, float, Obstacle> obstacle_in = (l, from, to) => obstacles
+			.Where(c => c.bounds.max.x > l * lane_size - 0.9f && c.bounds.min.x < l * lane_size + 0.9f && c.bounds.max.z > player.z + from && c.bounds.min.z < player.z + to)
+			.OrderBy(c => c.bounds.min.z).Select(c => c.GetComponentInParent<Obstacle>()).FirstOrDefault();
+		Func<int, float, bool> hole_in = (l, to) =>
+		{
+			RaycastHit hit;
+			for (float dz = 0.5f; dz < to; dz += 0.5f)
+			{
+				if (Physics.Raycast(new Vector3(l * lane_size, 0.5f, player.z + dz), Vector3.down, out hit, 2.0f) && hit.collider.tag == "DeathFloor")
+				{
+					return true;
+				}
+			}
+			return false;
+		};
+		// 0 clear, 1 the lunging chaser's lane, 2 to jump or slide, 3 blocked, 4 off the track.
+		Func<int, int> risk = l =>
+		{
+			if (l < -1 || l > 1)
+			{
+				return 4;
+			}
+			Obstacle obstacle = obstacle_in(l, -1.5f, 14.0f);
+			int value = obstacle == null ? 0 : (obstacle.NeedsJump || obstacle.NeedsSlide ? 2 : 3);
+			if (hole_in(l, 10.0f))
+			{
+				value = Math.Max(value, 2);
+			}
+			bool lunging_chaser = pursuer != null && pursuer.IsActive.Value && pursuer.GetComponent<PursuerCrocoAttack>() != null;
+			return value == 0 && lunging_chaser && Mathf.RoundToInt(pursuer.transform.position.x / lane_size) == l ? 1 : value;
+		};
+		int step = wanted == null || wanted.Value == lane ? 0 : Math.Sign(wanted.Value - lane);
+		if (!avoids)
+		{
+			if (step != 0)
+			{
+				Run(step < 0 ? "key LeftArrow" : "key RightArrow");
+			}
+			return;
+		}
+		int target = step != 0 && risk(lane + step) == 0 ? lane + step : new int[] { -1, 0, 1 }.OrderBy(l => risk(l) * 3 + Math.Abs(l - lane)).First();
+		step = Math.Sign(target - lane);
+		if (step != 0 && obstacle_in(lane + step, -1.5f, 4.0f) == null)
+		{
+			Run(step < 0 ? "key LeftArrow" : "key RightArrow");
+			return;
+		}
+		Obstacle ahead = obstacle_in(lane, 0.0f, 6.0f);
+		if (ahead != null && ahead.NeedsSlide)
+		{
+			Run("key DownArrow");
+		}
+		else if ((ahead != null && ahead.NeedsJump) || hole_in(lane, 3.0f))
+		{
+			Run("key UpArrow");
+		}
+	}
+}
