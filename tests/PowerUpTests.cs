@@ -141,6 +141,80 @@ public class PowerUpTests : GameTest
 		Assert.Equal(0.0f, MainPlayer.Instance.transform.position.y, 2);
 	}
 
+	[Fact]
+	public void SewerAccessLeadsThroughTheSewerWithTheCrocoBackToTownAtTheTownSpeedWithTheRewards()
+	{
+		// Level 24's third mission counts the sewer exits.
+		Run("set PlayerProgressionManager.__levelReset 24");
+		Run("call PlayerProgressionManager.ResetPlayerLevel");
+		Play("call PlayerProgressionManager.UnlockItems", "set CheatManager.enabled true");
+		int egg_boxes = PlayerProgressionManager.Instance.EggBoxCount.Value;
+		Run("key S");
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 1, 3.0f, () => 0));
+		float town_speed = MainPlayer.Instance.Movement.Speed;
+
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null, 8.0f));
+		Assert.Equal(LevelType.Sewer, TileManager.Instance.CurrentLevelData.Type);
+		Assert.True(PursuerManager.Instance.CurrentPursuer.Value.IsInvincible);
+		Assert.DoesNotContain("button button", Run("screen"));
+		int score = ScoreManager.Instance.CurrentScore.Value;
+		// The croco smashes the obstacles it meets: each goes back to its pool once.
+		Assert.True(RunUntil(() => MainPlayer.Instance.transform.position.z > 330.0f, 40.0f));
+		Assert.True(EveryPoolHoldsItsObjectsOnce());
+
+		Assert.True(RunUntil(() => TileManager.Instance.CurrentLevelData.Type == LevelType.Town, 30.0f));
+		Assert.Equal(town_speed, MainPlayer.Instance.Movement.Speed, 1);
+		Assert.True(RunUntil(() => PlayerProgressionManager.Instance.EggBoxCount.Value == egg_boxes + 1, 5.0f));
+		Assert.True(ScoreManager.Instance.CurrentScore.Value >= score + 1000 * 24);
+		MissionData exit_sewer = MissionManager.Instance.Missions.Value.Last();
+		Assert.Equal(MissionEventType.ExitSewer, exit_sewer.Type);
+		Assert.Equal("1", exit_sewer.GetStringAmount());
+		Assert.Contains("button button", Run("screen"));
+	}
+
+	[Fact]
+	public void EnoughOilLeadsToATrolleyRideInTheCloudsSteeredByTiltingThenBackToTown()
+	{
+		// The cheat key C puts an oil can on the start tile.
+		List<string> commands = new List<string> { "set CheatManager.enabled true", "set NoCheatData.DisableObstacles true" };
+		for (int oil = 0; oil < OptionsManager.Instance.Data.CloudLevelAccessOilCount; oil++)
+		{
+			commands.AddRange(new string[] { "key C", "wait 0.1" });
+		}
+		Vector3 player_scale = MainPlayer.Instance.transform.lossyScale;
+		Play(commands.ToArray());
+
+		Assert.True(RunUntil(() => MainPlayer.Instance.Movement.CurrentState is GyroState, 10.0f));
+		Assert.Equal(LevelType.Clouds, TileManager.Instance.CurrentLevelData.Type);
+		Trolley trolley = MainPlayer.Instance.Trolley;
+		Assert.NotNull(trolley);
+		Assert.Equal(player_scale, MainPlayer.Instance.transform.lossyScale);
+		Assert.Equal(Vector3.one, trolley.transform.localScale);
+		Run("tilt 0.5");
+		Run("wait 1");
+		Assert.True(trolley.transform.position.x > 1.0f);
+		Run("tilt -0.5");
+		Run("wait 1");
+		Assert.True(trolley.transform.position.x < -1.0f);
+		Run("tilt 0");
+
+		Assert.True(RunUntil(() => TileManager.Instance.CurrentLevelData.Type == LevelType.Town, 60.0f, null, false));
+		Assert.True(RunUntil(() => trolley == null, 3.0f));
+		Assert.False(MainPlayer.Instance.IsInTrolley);
+		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
+	}
+
+	[Fact]
+	public void OilBelowTheCountIsOnlyCounted()
+	{
+		Play("set CheatManager.enabled true", "key C");
+
+		Assert.Equal(1, ScoreManager.Instance.CollectedOilCount.Value);
+		Assert.Empty(MainPlayer.Instance.ActiveItemEffects);
+		Assert.Equal(LevelType.Town, TileManager.Instance.CurrentLevelData.Type);
+		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
+	}
+
 	// ---------------------------------------------------------------------------------------------
 
 	private static IItemSpecialEffect Special(ItemEffectType type)
