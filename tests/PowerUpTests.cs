@@ -215,6 +215,64 @@ public class PowerUpTests : GameTest
 		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
 	}
 
+	[Fact]
+	public void PollyChasesThePlayerLaneByLaneAndCatchesHimWithNoObstacleToStopHer()
+	{
+		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true");
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null && PursuerManager.Instance.CurrentPursuer.Value.IsActive.Value, 30.0f));
+		Pursuer polly = PursuerManager.Instance.CurrentPursuer.Value;
+		Assert.Equal("1", Screen()["lifeCountText"]);
+
+		// From the side lane the player passed her in to the middle one: she follows.
+		Assert.NotEqual(0.0f, MainPlayer.Instance.transform.position.x);
+		Run(MainPlayer.Instance.transform.position.x < 0.0f ? "key RightArrow" : "key LeftArrow");
+		Run("wait 1.5");
+		Assert.Equal(0.0f, polly.transform.position.x, 1);
+		Assert.True(RunUntil(() => !MainPlayer.Instance.IsAlive.Value, 10.0f));
+		Assert.InRange(MainPlayer.Instance.transform.position.z - polly.transform.position.z, 0.0f, 2.0f);
+		Assert.False(polly.IsActive.Value);
+	}
+
+	[Fact]
+	public void PursuitChanceRestartsAfterEachPursuitAndADefeatedChaserGivesItsScoreAndTheNextOneMoreLife()
+	{
+		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitChanceResetPercentage 0", "set TownLevelData.PursuitChanceTileIncrementPercentage 0.5", "set TownLevelData.PursuitMinChanceTrigger 0.5");
+		List<Tile> tiles = new List<Tile>();
+		List<string> names = new List<string>();
+		List<int> lives = new List<int>();
+		Pursuer last = null;
+		int score = 0;
+		int pursuit_score = 0;
+		Assert.True(RunUntil(() =>
+		{
+			foreach (Tile tile in Object.FindObjectsOfType<Tile>().Where(tile => !tiles.Contains(tile)).OrderBy(tile => tile.transform.position.z))
+			{
+				tiles.Add(tile);
+				names.Add(tile.name.Replace("(Clone)", ""));
+			}
+			Pursuer pursuer = PursuerManager.Instance.CurrentPursuer.Value;
+			if (pursuer != null && pursuer != last && pursuer.IsActive.Value)
+			{
+				last = pursuer;
+				lives.Add(pursuer.Life.Value);
+			}
+			if (lives.Count == 1 && pursuit_score == 0 && pursuer == null)
+			{
+				pursuit_score = ScoreManager.Instance.CurrentScore.Value - score;
+			}
+			score = ScoreManager.Instance.CurrentScore.Value;
+			return lives.Count == 2;
+		}, 90.0f));
+
+		// Polly, defeated by an obstacle, gave the pursuit score (with that of a step's distance).
+		Assert.InRange(pursuit_score, 100, 105);
+		Assert.Equal(new int[] { 1, 2 }, lives);
+		// After the first pursuit the chance starts again from 0, and one tile takes it to the start.
+		int first = names.IndexOf("TownStartPursuit");
+		int second = names.IndexOf("TownStartPursuit", first + 1);
+		Assert.Single(names.Skip(first + 1).Take(second - first - 1), name => !name.StartsWith("TownPursuit"));
+	}
+
 	// ---------------------------------------------------------------------------------------------
 
 	private static IItemSpecialEffect Special(ItemEffectType type)
@@ -283,8 +341,8 @@ public class PowerUpTests : GameTest
 	}
 
 	/// <summary>
-	/// Plays as a careful player: keeps off obstacles and the holes of the floor (jumping or sliding
-	/// where no lane is clear) and out of a lunging chaser's lane; goes to the wanted lane when clear.
+	/// Plays as a careful player: keeps off obstacles, a waiting chaser and the holes of the floor
+	/// (jumping or sliding where no lane is clear) and out of a lunging chaser's lane; goes to the wanted lane when clear.
 	/// </summary>
 	private void Drive(int? wanted = null, bool avoids = true)
 	{
@@ -296,6 +354,8 @@ public class PowerUpTests : GameTest
 		Func<int, float, float, Obstacle> obstacle_in = (l, from, to) => obstacles
 			.Where(c => c.bounds.max.x > l * lane_size - 0.9f && c.bounds.min.x < l * lane_size + 0.9f && c.bounds.max.z > player.z + from && c.bounds.min.z < player.z + to)
 			.OrderBy(c => c.bounds.min.z).Select(c => c.GetComponentInParent<Obstacle>()).FirstOrDefault();
+		// A chasing Polly is led into the obstacles: dodged late, they are in her way.
+		float reach = pursuer != null && pursuer.IsActive.Value && !pursuer.IsInvincible ? 4.5f : 14.0f;
 		Func<int, float, bool> hole_in = (l, to) =>
 		{
 			RaycastHit hit;
@@ -308,21 +368,30 @@ public class PowerUpTests : GameTest
 			}
 			return false;
 		};
-		// 0 clear, 1 the lunging chaser's lane, 2 to jump or slide, 3 blocked, 4 off the track.
+		// 0 clear, 1 the lunging chaser's lane, 2 to jump or slide, 3 blocked (a chaser waiting ahead
+		// too), 4 off the track.
 		Func<int, int> risk = l =>
 		{
 			if (l < -1 || l > 1)
 			{
 				return 4;
 			}
-			Obstacle obstacle = obstacle_in(l, -1.5f, 14.0f);
+			Obstacle obstacle = obstacle_in(l, -1.5f, reach);
 			int value = obstacle == null ? 0 : (obstacle.NeedsJump || obstacle.NeedsSlide ? 2 : 3);
 			if (hole_in(l, 10.0f))
 			{
 				value = Math.Max(value, 2);
 			}
-			bool lunging_chaser = pursuer != null && pursuer.IsActive.Value && pursuer.GetComponent<PursuerCrocoAttack>() != null;
-			return value == 0 && lunging_chaser && Mathf.RoundToInt(pursuer.transform.position.x / lane_size) == l ? 1 : value;
+			if (pursuer == null || Mathf.RoundToInt(pursuer.transform.position.x / lane_size) != l)
+			{
+				return value;
+			}
+			float chaser_z = pursuer.transform.position.z - player.z;
+			if (chaser_z > -1.5f && chaser_z < 14.0f)
+			{
+				return 3;
+			}
+			return value == 0 && pursuer.IsActive.Value && pursuer.GetComponent<PursuerCrocoAttack>() != null ? 1 : value;
 		};
 		int step = wanted == null || wanted.Value == lane ? 0 : Math.Sign(wanted.Value - lane);
 		if (!avoids)
