@@ -4,8 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using VacuumShaders.CurvedWorld;
 using Xunit;
 using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// Power-ups, special items, the sewer and clouds detours, pursuits, the track's decoration and the
@@ -271,6 +273,77 @@ public class PowerUpTests : GameTest
 		int first = names.IndexOf("TownStartPursuit");
 		int second = names.IndexOf("TownStartPursuit", first + 1);
 		Assert.Single(names.Skip(first + 1).Take(second - first - 1), name => !name.StartsWith("TownPursuit"));
+	}
+
+	[Fact]
+	public void BirdsCrossTheMenuAndTheTilesEnteredAndTheTunnelCountsForItsMission()
+	{
+		// Level 18's third mission counts the tunnels run under; no tutorial tile on the track.
+		Run("call PlayerProgressionManager.CompleteTutorials");
+		Run("set PlayerProgressionManager.__levelReset 18");
+		Run("call PlayerProgressionManager.ResetPlayerLevel");
+		Func<string, DecorationMoveGameObject> bird_under = parent => Object.FindObjectsOfType<DecorationMoveGameObject>().FirstOrDefault(bird => bird.transform.parent.name == parent);
+		DecorationMoveGameObject menu_bird = null;
+		for (int step = 0; step < 60 && menu_bird == null; step++)
+		{
+			Run("wait 0.1");
+			menu_bird = bird_under("StartTile");
+		}
+		Assert.NotNull(menu_bird);
+		Assert.True(RunUntil(() => !menu_bird.gameObject.activeSelf, 9.0f));
+
+		// Every new tile has the birds' decoration, then the tunnel's.
+		Play("set TileManager.__debugForcedDecorationTilePrefab TownDecorationSmallA", "set NoCheatData.DisableObstacles true");
+		DecorationMoveGameObject tile_bird = null;
+		Assert.True(RunUntil(() => (tile_bird = bird_under("BirdSpawner")) != null, 45.0f));
+		Assert.True(RunUntil(() => !tile_bird.gameObject.activeSelf, 3.5f));
+		Assert.Equal("Bird", tile_bird.transform.parent.name);
+
+		Run("set TileManager.__debugForcedDecorationTilePrefab TownDecorationSmallB");
+		MissionData tunnels = MissionManager.Instance.Missions.Value.Last();
+		Assert.Equal(MissionEventType.UnderATunnel, tunnels.Type);
+		Assert.True(RunUntil(() => tunnels.GetStringAmount() == "2", 40.0f));
+		RunUntil(() => false, 3.0f);
+		Assert.True(EveryPoolHoldsItsObjectsOnce());
+	}
+
+	[Fact]
+	public void ASpawnChanceGrowsAfterEachMissAndDropsAfterASpawnUntilAReset()
+	{
+		// Each roll draws one random value: the same seed gives the draws to compare with.
+		Random.InitState(11);
+		float[] draws = Enumerable.Range(0, 40).Select(i => Random.value).ToArray();
+		Random.InitState(11);
+		ItemData.SpawnChance data = GameAssets.Items.DefaultItemSpawnChance;
+		float chance = data.SpawnChanceAtStart;
+		foreach (float draw in draws)
+		{
+			bool spawns = draw < chance;
+			Assert.Equal(spawns, ItemManager.Instance.CanInstantiateItem(ItemEffectType.Magnet));
+			chance = spawns ? Mathf.Max(0.0f, chance - data.SpawnChanceReductionAtSpawn) : Mathf.Min(1.0f, chance + data.SpawnChanceIncrement);
+		}
+		Assert.Contains(draws, draw => draw > data.SpawnChanceAtStart && draw < data.SpawnChanceAtStart + data.SpawnChanceIncrement);
+
+		// Refill's reset: back to the chance at start (a draw between the two tells them apart).
+		ItemManager.Instance.Reset();
+		int seed = Enumerable.Range(1, 1000).First(s => { Random.InitState(s); float draw = Random.value; return draw < data.SpawnChanceAtStart != draw < chance; });
+		Random.InitState(seed);
+		bool at_start = Random.value < data.SpawnChanceAtStart;
+		Random.InitState(seed);
+		Assert.Equal(at_start, ItemManager.Instance.CanInstantiateItem(ItemEffectType.Magnet));
+	}
+
+	[Fact]
+	public void CurvedWorldBendsAroundThePlayerEveryFrame()
+	{
+		CurvedWorld_Controller controller = Object.FindObjectOfType<CurvedWorld_Controller>();
+		Assert.Same(MainPlayer.Instance.transform, controller.pivotPoint);
+		Run("set CurvedWorldManager.axisX 4");
+		Run("set CurvedWorldManager.distanceToStartEventX 20");
+		Run("set CurvedWorldManager.distanceToStartEventY 12");
+		Run("wait 0.1");
+		Assert.Equal(new Vector3(4.0f, 0.0f), controller.bend);
+		Assert.Equal(new Vector3(20.0f, 12.0f), controller.bias);
 	}
 
 	// ---------------------------------------------------------------------------------------------
