@@ -236,6 +236,40 @@ public class PowerUpTests : GameTest
 	}
 
 	[Fact]
+	public void AShieldTakesPollysCatchAndHurtsHer()
+	{
+		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true");
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null && PursuerManager.Instance.CurrentPursuer.Value.IsActive.Value, 30.0f));
+		Place("ShieldItem", Mathf.RoundToInt(MainPlayer.Instance.transform.position.x / OptionsManager.Instance.Data.LaneSize), 1.0f);
+		int score = ScoreManager.Instance.CurrentScore.Value;
+
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value == null, 10.0f, null, false));
+
+		Assert.True(MainPlayer.Instance.IsAlive.Value);
+		Assert.Empty(MainPlayer.Instance.ActiveItemEffects);
+		Assert.True(ScoreManager.Instance.CurrentScore.Value >= score + 100);
+	}
+
+	[Fact]
+	public void CancelPursuitFromTheHudDamagesTheActiveChaserOnly()
+	{
+		Play("call PlayerProgressionManager.UnlockItems", "set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true");
+		IItemSpecialEffect cancel_pursuit = Special(ItemEffectType.CancelPursuit);
+		Run("tap button 3");
+		Assert.Equal(SpecialEffectState.Ready, cancel_pursuit.State.Value);
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null && PursuerManager.Instance.CurrentPursuer.Value.IsActive.Value, 30.0f));
+		Pursuer polly = PursuerManager.Instance.CurrentPursuer.Value;
+
+		Run("tap button 3");
+		Run("wait 0.1");
+
+		Assert.Equal(0, polly.Life.Value);
+		Assert.Null(PursuerManager.Instance.CurrentPursuer.Value);
+		Assert.True(RunUntil(() => cancel_pursuit.State.Value == SpecialEffectState.InCooldown, 2.0f));
+		Assert.True(MainPlayer.Instance.IsAlive.Value);
+	}
+
+	[Fact]
 	public void PursuitChanceRestartsAfterEachPursuitAndADefeatedChaserGivesItsScoreAndTheNextOneMoreLife()
 	{
 		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitChanceResetPercentage 0", "set TownLevelData.PursuitChanceTileIncrementPercentage 0.5", "set TownLevelData.PursuitMinChanceTrigger 0.5");
