@@ -129,12 +129,16 @@ public class PowerUpTests : GameTest
 		IItemSpecialEffect fly = Special(ItemEffectType.Fly);
 		Assert.Equal(SpecialEffectState.Ready, fly.State.Value);
 
+		float start_z = MainPlayer.Instance.transform.position.z;
 		Run("tap button 1");
 		Run("wait 1");
 		Assert.Equal(SpecialEffectState.InUse, fly.State.Value);
 		Assert.IsType<FlyingState>(MainPlayer.Instance.Movement.CurrentState);
 		Assert.True(MainPlayer.Instance.transform.position.y > 3.0f);
 		Assert.True(RunUntil(() => fly.State.Value == SpecialEffectState.InCooldown, 6.0f));
+		// Its speed covers the flight distance in its life span, less the take-off.
+		float flight_distance = ((FlyEffect)fly.ItemEffect).CurrentData.FlightDistance;
+		Assert.InRange(MainPlayer.Instance.transform.position.z - start_z, flight_distance * 0.85f, flight_distance * 1.05f);
 		float cooldown_start = Time.time;
 		Assert.True(RunUntil(() => fly.State.Value == SpecialEffectState.Ready, 20.0f));
 
