@@ -240,6 +240,17 @@ public class PowerUpTests : GameTest
 	}
 
 	[Fact]
+	public void NoItemSpawnsOnThePursuitTiles()
+	{
+		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true", "set NoCheatData.UnlockItems true", "set NoCheatData.ForcedItem MagnetItem");
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null && PursuerManager.Instance.CurrentPursuer.Value.IsActive.Value, 30.0f));
+		// Items are unlocked and forced: only the chase keeps the pursuit tiles' spawners empty.
+		TileItemSpawner[] spawners = Object.FindObjectsOfType<TileItemSpawner>().Where(spawner => spawner.GetComponentInParent<Tile>().name.StartsWith("TownPursuit")).ToArray();
+		Assert.NotEmpty(spawners);
+		Assert.All(spawners, spawner => Assert.Equal(0, spawner.transform.childCount));
+	}
+
+	[Fact]
 	public void AShieldTakesPollysCatchAndHurtsHer()
 	{
 		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true");

@@ -42,10 +42,10 @@ public static partial class GameAssets
 		MakeTiles<Tile>(TileSize.Small, 0, false,
 			"TownTransition", "E0@20",
 			"TownStartPursuit", "E1@5 P0@20 B-1@34 B1@34 B0@45 B-1@55 E-1@25",
-			"TownPursuitSmall1", "B0@15 B-1@30 B1@45 E1@5 E0@30",
-			"TownPursuitSmall2", "J-1@15 J0@15 J1@15 T0@15 B0@35 S1@50");
+			"TownPursuitSmall1", "B0@15 B-1@30 B1@45 E1@5 E0@30 I0@55",
+			"TownPursuitSmall2", "J-1@15 J0@15 J1@15 T0@15 B0@35 S1@50 I-1@45");
 		MakeTiles<Tile>(TileSize.Big, 0, false,
-			"TownPursuitBig1", "B1@15 B0@30 B-1@45 J0@60 J1@60 S0@80 S-1@80 B1@100 E0@5 E-1@50");
+			"TownPursuitBig1", "B1@15 B0@30 B-1@45 J0@60 J1@60 S0@80 S-1@80 B1@100 E0@5 E-1@50 I0@110");
 		MakeTiles<TutorialTile>(TileSize.Big, 0, false,
 			"TutorialTileInput1", "B0@30 B-1@55 E-1@25 E0@60",
 			"TutorialTileInput2", "J-1@24 J0@24 J1@24 S-1@52 S0@52 S1@52");
