@@ -190,8 +190,8 @@ public class PlayerMovement : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Meant to run once per physics step, since the step uses fixedDeltaTime. Does nothing until
-	/// SetLevelData has run.
+	/// Runs each frame, growing with the scaled time, so not while the game is paused. Does nothing
+	/// until SetLevelData has run.
 	/// </summary>
 	public void UpdateSpeed ()
 	{
@@ -205,7 +205,7 @@ public class PlayerMovement : MonoBehaviour
 		}
 		else
 		{
-			speed += Time.fixedDeltaTime * movementLevelData.Acceleration;
+			speed += Time.deltaTime * movementLevelData.Acceleration;
 			speed = Mathf.Clamp (speed, minSpeed, maxSpeed);
 		}
 	}

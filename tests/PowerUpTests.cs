@@ -33,6 +33,8 @@ public class PowerUpTests : GameTest
 
 		Assert.True(ScoreManager.Instance.EggCount.Value > eggs);
 		Assert.DoesNotContain("timerImage", Run("screen"));
+		// The eggs already on their way still arrive; then no more come from the side lanes.
+		RunUntil(() => false, 1.0f, () => 0);
 		eggs = ScoreManager.Instance.EggCount.Value;
 		RunUntil(() => false, 6.0f, () => 0);
 		Assert.Equal(eggs, ScoreManager.Instance.EggCount.Value);

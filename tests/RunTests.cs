@@ -393,8 +393,10 @@ public class PauseTests : RunTest
 		Assert.Equal(0.0f, Time.timeScale);
 		Assert.Equal(3, Run("screen").Split('\n').Count(line => line.StartsWith("text descriptionText")));
 		float z = Player.transform.position.z;
+		float speed = Player.Movement.Speed;
 		Run("wait 1");
 		Assert.Equal(z, Player.transform.position.z);
+		Assert.Equal(speed, Player.Movement.Speed);
 
 		Run("tap resumeButton");
 		Run("wait 0.2");
