@@ -39,14 +39,13 @@ public class UIMainMenuPanel : MonoBehaviour
 		}).AddTo(this);
 	}
 
-	protected void OnEnable()
-	{
-		// Refreshed each time the menu comes back on top of the window stack.
-		giftButton.gameObject.SetActive(PlayerProgressionManager.Instance.EggBoxCount.Value > 0);
-	}
-
 	protected void Start()
 	{
+		PlayerProgressionManager.Instance.EggBoxCount.Subscribe(count =>
+		{
+			giftButton.gameObject.SetActive(count > 0);
+		}).AddTo(this);
+
 		// Missions completed from the pause panel end at home: the level-up opens here.
 		CanvasManager.Instance.TryOpenLevelUp();
 	}
@@ -70,9 +69,8 @@ public class UIMainMenuPanel : MonoBehaviour
 		{
 			egg_box = IAPManager.Instance.GetRandomEggBox();
 			progression.EggBoxCount.Value -= 1;
-			progression.SaveProgression();
+			progression.SaveEggProgression();
 		}
-		giftButton.gameObject.SetActive(progression.EggBoxCount.Value > 0);
 
 		// No box is drawn when the configured chances do not cover the roll.
 		if (egg_box == null)
