@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,16 @@ public abstract class GameTest : IDisposable
 	protected string Run(string command)
 	{
 		return EngineConsole.Execute(command);
+	}
+
+	// Runs the game a step at a time until the condition holds; fails after max_seconds.
+	protected void WaitFor(Func<bool> condition, float max_seconds, float step_seconds = 0.5f)
+	{
+		for (float waited = 0.0f; !condition(); waited += step_seconds)
+		{
+			Assert.True(waited < max_seconds, "timed out");
+			Run("wait " + step_seconds.ToString(CultureInfo.InvariantCulture));
+		}
 	}
 
 	// The screen's texts by object name, and its buttons as "button NAME".

@@ -14,16 +14,6 @@ public abstract class ProgressionTest : GameTest
 	{
 	}
 
-	// Runs the game half a second at a time until the condition holds.
-	protected void WaitFor(Func<bool> condition, float max_seconds)
-	{
-		for (float waited = 0.0f; !condition(); waited += 0.5f)
-		{
-			Assert.True(waited < max_seconds, "timed out");
-			Run("wait 0.5");
-		}
-	}
-
 	protected void PlayWithoutObstacles()
 	{
 		Run("call PlayerProgressionManager.CompleteTutorials");

@@ -55,11 +55,7 @@ public abstract class RunTest : GameTest
 
 	protected void RunWhile(System.Func<bool> condition)
 	{
-		for (int frame = 0; frame < 3000 && condition(); frame++)
-		{
-			Run("wait 0.03");
-		}
-		Assert.False(condition());
+		WaitFor(() => !condition(), 90.0f, 0.03f);
 	}
 }
 

@@ -168,14 +168,6 @@ public class AudioTests : GameTest
 	{
 	}
 
-	private void WaitFor(Func<bool> condition)
-	{
-		for (int i = 0; i < 30 && !condition(); i++)
-		{
-			Run("wait 1");
-		}
-	}
-
 	private static string[] Played(AudioSource source)
 	{
 		return source.Played.Select(clip => clip == null ? null : clip.name).ToArray();
@@ -196,18 +188,18 @@ public class AudioTests : GameTest
 		Run("wait 1");
 		Run("tap playButton");
 		Assert.Equal("ButtonEpic", Played(canvas).Last());
-		WaitFor(() => TileManager.Instance.CurrentLevelData.Type == LevelType.Sewer);
+		WaitFor(() => TileManager.Instance.CurrentLevelData.Type == LevelType.Sewer, 30.0f, 1.0f);
 		Run("wait 1");
 		Assert.Equal("SewerMusic", Played(manager[0]).Last());
 
-		WaitFor(() => GameManager.Instance.State.Value == GameState.Dead);
+		WaitFor(() => GameManager.Instance.State.Value == GameState.Dead, 30.0f, 1.0f);
 		Assert.True(player.mute && canvas.mute);
 		Assert.False(manager[0].mute);
 
 		// Dead in the sewer; the revive panel's button, once paid, does this, and the player comes
 		// back in town.
 		GameManager.Instance.Revive();
-		WaitFor(() => GameManager.Instance.State.Value == GameState.Running);
+		WaitFor(() => GameManager.Instance.State.Value == GameState.Running, 30.0f, 1.0f);
 		Assert.StartsWith("TownMusic", Played(manager[0]).Last());
 		Assert.False(player.mute || canvas.mute);
 	}
