@@ -11,18 +11,6 @@ public class DeveloperToolTests : GameTest
 	{
 	}
 
-	// Starts again as the console does when `set` lines come before the first `wait`.
-	private void StartWith(params string[] settings)
-	{
-		EngineLoop.Reset();
-		SceneLoader.Load();
-		foreach (string setting in settings)
-		{
-			Run("set " + setting);
-		}
-		Run("wait 1");
-	}
-
 	[Fact]
 	public void CheatKeysButtonsAndFlagsActAsTheirCodeSays()
 	{
@@ -41,7 +29,7 @@ public class DeveloperToolTests : GameTest
 		Console.SetOut(log);
 		try
 		{
-			StartWith("NoCheatData.QuickStart true", "NoCheatData.InvinciblePlayer true", "NoCheatData.DisableDecoration true");
+			Start("set NoCheatData.QuickStart true", "set NoCheatData.InvinciblePlayer true", "set NoCheatData.DisableDecoration true");
 			// Past the invulnerable time and the first obstacles, without a tap on Play.
 			Run("wait 12");
 			Assert.Contains("button pauseButton", Screen().Keys);
@@ -60,7 +48,7 @@ public class DeveloperToolTests : GameTest
 	[Fact]
 	public void TheVersionLabelShowsForItsSecondsAndDebugPinsComeAndGo()
 	{
-		StartWith("VersionNumber.ShowVersionForSeconds 2");
+		Start("set VersionNumber.ShowVersionForSeconds 2");
 		Assert.Contains("label: v1.0.0.0", Run("screen"));
 		Run("wait 2");
 		Assert.DoesNotContain("label:", Run("screen"));

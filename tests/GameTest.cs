@@ -15,19 +15,25 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "runner-tests", Guid.NewGuid().ToString("N"));
 
-	protected GameTest(bool debug_build = false)
+	protected GameTest(bool debug_build = false, params string[] first_commands)
 	{
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
 		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", debug_build ? "1" : null);
 		Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
 		Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "7");
-		Start();
+		Start(first_commands);
 	}
 
-	protected void Start()
+	// Loads the scene and runs the given commands before the first wait, as the console does with
+	// the lines before its first `wait`.
+	protected void Start(params string[] first_commands)
 	{
 		EngineLoop.Reset();
 		SceneLoader.Load();
+		foreach (string command in first_commands)
+		{
+			Run(command);
+		}
 		Run("wait 1");
 	}
 

@@ -10,9 +10,9 @@ using Xunit;
 /// </summary>
 public abstract class RunTest : GameTest
 {
-	protected RunTest() : base(debug_build: true)
+	// The tutorials are marked done before the level loads, so no tutorial tile is on the track.
+	protected RunTest() : base(debug_build: true, "call PlayerProgressionManager.CompleteTutorials")
 	{
-		Run("call PlayerProgressionManager.CompleteTutorials");
 	}
 
 	protected MainPlayer Player
