@@ -52,12 +52,8 @@ public class UIMainMenuPanel : MonoBehaviour
 
 	private void OpenEggBox()
 	{
+		// The button shows only while a box is pending.
 		PlayerProgressionManager progression = PlayerProgressionManager.Instance;
-		if (progression.EggBoxCount.Value <= 0)
-		{
-			return;
-		}
-
 		// The periodic gift draws under its own cap; the boxes of level-ups and the sewer draw
 		// from all the chances.
 		EggBoxData egg_box;
