@@ -62,8 +62,12 @@ public class AdImplentationAndroid : MonoBehaviour, IAdImplementation, WPresage.
 
     public void OnAdError(int code)
     {
-        // Only logs here; neither stored callback runs.
+        // An error ends the request as no ad does: the stored on_error runs.
         Debug.LogError("AdManager - OnAdError : " + code);
+        if (onAdErrorAction != null)
+        {
+            Scheduler.MainThread.Schedule(onAdErrorAction);
+        }
     }
 
     public void OnAdDisplayed()

@@ -50,8 +50,10 @@ public class UIHUDNearMissPopupPanel : MonoBehaviour
 
     private void Display()
     {
-        // Display overwrites the sequence field without killing the previous one, so Hide only
-        // stops the most recent popup's sequence.
+        // The previous popup's sequence is killed first, so Hide stops the only one running.
+        if (sequence != null)
+            sequence.Kill();
+
         sequence = DOTween.Sequence()
                           .AppendInterval(visibleDelay)
                           .Append(image.DOFade(1, fadeInTime))

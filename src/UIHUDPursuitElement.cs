@@ -46,6 +46,8 @@ public class UIHUDPursuitElement : MonoBehaviour
         }
         else
         {
+            if (pursuerIsActiveSubscription != null)
+                pursuerIsActiveSubscription.Dispose();
             pursuerIsActiveSubscription = pursuer.IsActive.Subscribe(RegisterToActivePursuer);
         }
     }

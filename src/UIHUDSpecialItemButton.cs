@@ -24,6 +24,7 @@ public class UIHUDSpecialItemButton : MonoBehaviour
 
     private IItemSpecialEffect specialEffect;
     private RectTransform rectTransform;
+    private System.IDisposable clickSubscription;
 
     protected void Awake()
     {
@@ -47,8 +48,12 @@ public class UIHUDSpecialItemButton : MonoBehaviour
         backgroundImage.sprite = specialEffect.ItemEffect.UISprite;
         timerImage.sprite = specialEffect.ItemEffect.UISprite;
 
-        // Each Initialize adds another click subscription without removing earlier ones.
-        button.OnClickAsObservable().Subscribe(_ =>
+        // The click subscription of an earlier Initialize is disposed first, so one tap starts the
+        // effect once.
+        if (clickSubscription != null)
+            clickSubscription.Dispose();
+
+        clickSubscription = button.OnClickAsObservable().Subscribe(_ =>
         {
             special_effect.StartEffect();
         });

@@ -397,6 +397,23 @@ public class PowerUpTests : GameTest
 		Assert.Equal(new Vector3(20.0f, 12.0f), controller.bias);
 	}
 
+	[Fact]
+	public void TheHudTweenReplayedFromItsCompletionActionRunsEachActionOnce()
+	{
+		// The pursuit element's heart, which flashes on each hit.
+		SynoNix.UITweenGraphicsColor flash = CanvasManager.Instance.HUDPanel.GetComponentInChildren<SynoNix.UITweenGraphicsColor>(true);
+		int first = 0, second = 0;
+
+		flash.StartTween(() =>
+		{
+			first++;
+			flash.StartTween(() => second++);
+		});
+		Run("wait 2");
+
+		Assert.Equal((1, 1), (first, second));
+	}
+
 	// ---------------------------------------------------------------------------------------------
 
 	private static IItemSpecialEffect Special(ItemEffectType type)

@@ -160,6 +160,21 @@ public class AdTests : GameTest
 		Assert.Equal((1, 1), (completed, failed));
 		Assert.Equal(platform != null, AdManager.Instance.GetComponentInChildren<IAdImplementation>() != null);
 	}
+
+	[Fact]
+	public void AnAndroidAdErrorOpensThePanelThatReportsTheError()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
+		Start();
+		int completed = 0, failed = 0;
+
+		AdManager.Instance.DisplayAd(() => completed++, () => failed++);
+		WPresage.AnswerError(500);
+		Run("wait 1");
+		Run("tap closeButton");
+
+		Assert.Equal((0, 1), (completed, failed));
+	}
 }
 
 public class AudioTests : GameTest

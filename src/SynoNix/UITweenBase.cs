@@ -94,11 +94,14 @@ namespace SynoNix
         }
 
         /// <summary>
-        /// Runs every action added so far, in the order they were added.
+        /// Runs every action added so far, in the order they were added, and forgets them so each
+        /// runs once.
         /// </summary>
         private void CallCompletedActions()
         {
-            foreach (var action in this.onCompletedActions)
+            List<Action> actions = this.onCompletedActions;
+            this.onCompletedActions = new List<Action>();
+            foreach (var action in actions)
             {
                 action();
             }

@@ -21,8 +21,9 @@ namespace SynoNix
                 rect_transform.localRotation = Quaternion.Euler(0, 0, -rotation);
             }
 
-            // Only the z axis is animated, and the end angle is rotation.
-            return rect_transform.DOLocalRotate(new Vector3(0f, 0f, rotation), this.tweenDuration);
+            // Only the z axis is animated, and the end angle is rotation, reached the whole way
+            // round (360 is a full turn, not none).
+            return rect_transform.DOLocalRotate(new Vector3(0f, 0f, rotation), this.tweenDuration, RotateMode.FastBeyond360);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the WPresage ad SDK: there is never an ad to serve, so each request answers OnAdNotFound on the next engine frame.
+// Stand-in for the WPresage ad SDK: there is never an ad to serve, so each request answers OnAdNotFound on the next engine frame; only a test's call to WPresage.AnswerError answers it with an error first.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +30,17 @@ public static class WPresage
 	public static void AdToServe(string zone, IADHandler handler)
 	{
 		waitingHandlers.Add(handler);
+	}
+
+	// For tests only: the service fails while serving, and the waiting requests get OnAdError.
+	public static void AnswerError(int code)
+	{
+		IADHandler[] handlers = waitingHandlers.ToArray();
+		waitingHandlers.Clear();
+		foreach (IADHandler handler in handlers)
+		{
+			handler.OnAdError(code);
+		}
 	}
 
 	private static void AnswerNoAd()

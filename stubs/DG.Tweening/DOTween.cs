@@ -10,7 +10,7 @@ namespace DG.Tweening
 	public delegate void DOSetter<in T>(T pNewValue);
 
 	public enum LoopType { Restart, Yoyo, Incremental }
-	public enum RotateMode { Fast }
+	public enum RotateMode { Fast, FastBeyond360 }
 	public enum UpdateType { Normal, Late, Fixed, Manual }
 
 	// Ordered in families of three (In, Out, InOut) from InSine to InOutBounce; Easing.Evaluate relies on it.

@@ -108,8 +108,13 @@ namespace DG.Tweening
 		}
 
 		// RotateMode.Fast: each axis turns the short way, never more than 180 degrees.
-		static Vector3 FastEnd(Vector3 from, Vector3 to)
+		// RotateMode.FastBeyond360: each axis turns from its angle to the end value as given.
+		static Vector3 FastEnd(Vector3 from, Vector3 to, RotateMode mode)
 		{
+			if (mode == RotateMode.FastBeyond360)
+			{
+				return to;
+			}
 			return from + new Vector3(Wrap(to.x - from.x), Wrap(to.y - from.y), Wrap(to.z - from.z));
 		}
 
@@ -154,12 +159,12 @@ namespace DG.Tweening
 
 		public static Tweener DORotate(this Transform target, Vector3 end_value, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			return DOTween.Make(target, duration, () => target.eulerAngles, x => target.rotation = Quaternion.Euler(x), start => FastEnd(start, end_value), Lerp);
+			return DOTween.Make(target, duration, () => target.eulerAngles, x => target.rotation = Quaternion.Euler(x), start => FastEnd(start, end_value, mode), Lerp);
 		}
 
 		public static Tweener DOLocalRotate(this Transform target, Vector3 end_value, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			return DOTween.Make(target, duration, () => target.localEulerAngles, x => target.localRotation = Quaternion.Euler(x), start => FastEnd(start, end_value), Lerp);
+			return DOTween.Make(target, duration, () => target.localEulerAngles, x => target.localRotation = Quaternion.Euler(x), start => FastEnd(start, end_value, mode), Lerp);
 		}
 
 		public static Tweener DORotateQuaternion(this Transform target, Quaternion end_value, float duration)
