@@ -122,6 +122,7 @@ public class LODCreator : MonoBehaviour
         System.IO.Directory.CreateDirectory(mesh_folder);
         Vector3 world_position = new_tile.transform.position;
         Quaternion world_rotation = new_tile.transform.rotation; 
+        Vector3 local_scale = new_tile.transform.localScale;
 
         // Combining uses world matrices, so the tile is moved to the origin first to bake vertices
         // relative to it, then put back.
@@ -138,6 +139,7 @@ public class LODCreator : MonoBehaviour
 
         new_tile.transform.position = world_position;
         new_tile.transform.rotation = world_rotation;
+        new_tile.transform.localScale = local_scale;
     }
 
     private IEnumerable<Mesh> OptimizeDecorationTile(TileDecoration new_tile)
@@ -154,10 +156,15 @@ public class LODCreator : MonoBehaviour
             yield return mesh;
         }
 
-        // Throws unless both Right and Left lanes exist, even when merging for a lane is turned
-        // off.
-        DestroyImmediate(buildings_go.transform.Find("Right").gameObject);
-        DestroyImmediate(buildings_go.transform.Find("Left").gameObject);
+        // Each lane is optional, as in SetupLOD: only a lane that exists is removed.
+        if (buildings_go.transform.Find("Right") != null)
+        {
+            DestroyImmediate(buildings_go.transform.Find("Right").gameObject);
+        }
+        if (buildings_go.transform.Find("Left") != null)
+        {
+            DestroyImmediate(buildings_go.transform.Find("Left").gameObject);
+        }
 
         if (mergeProps)
         {
@@ -181,7 +188,7 @@ public class LODCreator : MonoBehaviour
 
             foreach (var pair in mesh_filter_by_material_map)
             {
-                int props_vertex_count = pair.Value.Aggregate(0, (total, next) => total + next.sharedMesh.vertexCount);
+                int props_vertex_count = pair.Value.Aggregate(0, (total, next) => total + (next.sharedMesh != null ? next.sharedMesh.vertexCount : 0));
                 // The limit matches 16-bit vertex indices; a sum of exactly 65536 still passes.
                 if (props_vertex_count > 65536)
                 {
@@ -215,6 +222,10 @@ public class LODCreator : MonoBehaviour
         }
 
         var lane_transform = buildings_go.transform.Find(lane_name);
+        if (lane_transform == null)
+        {
+            yield break;
+        }
 
         var lod_lane_go = new GameObject(string.Format("{0}_LOD", lane_name));
         var lod_lane_transform = lod_lane_go.transform;
@@ -238,14 +249,14 @@ public class LODCreator : MonoBehaviour
             }
 
             var mesh_filters = get_renderers_of_lod_index(lod_index);
-            int buildings_vertex_count = mesh_filters.Aggregate(0, (total, next) => total + next.sharedMesh.vertexCount);
+            int buildings_vertex_count = mesh_filters.Aggregate(0, (total, next) => total + (next.sharedMesh != null ? next.sharedMesh.vertexCount : 0));
             if (buildings_vertex_count > 65536)
             {
                 throw new System.Exception(string.Format("The buildings vertex count is above the limit : {0}", buildings_vertex_count));
             }
-            // Passes the source tile rather than the copy, so the new object is first parented to
-            // the source and then moved under the LOD lane.
-            yield return CombineMeshes(lod_lane_transform, decorationTile, string.Format("MeshBuildings_{0}_LOD_{1}", lane_name, lod_index), mesh_filters.ToArray(), buildingsMaterial);
+            // The new object is first parented to the copy that holds these buildings, then moved
+            // under the LOD lane.
+            yield return CombineMeshes(lod_lane_transform, buildings_go.GetComponentInParent<TileDecoration>(), string.Format("MeshBuildings_{0}_LOD_{1}", lane_name, lod_index), mesh_filters.ToArray(), buildingsMaterial);
         }
 
         // The lane is hidden after its detail levels are merged; the caller destroys it later.

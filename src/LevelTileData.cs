@@ -17,14 +17,14 @@ public abstract class LevelTileData : ScriptableObject
 	{
 		// A forced small tile does not reset the counter, so the big tile comes on the next call
 		// that allows it.
-		bool big_tile = !options.MustForceSmallTile && smallTileCounter == smallTileCountAfterBigTile;
+		bool big_tile = !options.MustForceSmallTile && smallTileCounter >= smallTileCountAfterBigTile;
 
 		if (big_tile)
 			smallTileCounter = 0;
 
 		Tile prefab = GetTilePrefab(big_tile, options.PlayerDistance, options.PlayerSpeed);
-		// Only a tile actually found counts toward the run.
-		if (prefab != null)
+		// Only a small tile actually found counts toward the run.
+		if (prefab != null && !big_tile)
 			++smallTileCounter;
 
 		return prefab;

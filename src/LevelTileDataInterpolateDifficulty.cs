@@ -117,10 +117,12 @@ public class LevelTileDataInterpolateDifficulty : LevelTileData
 			}
 		}
 
-		// At or beyond the last checkpoint the raw chances are used unblended. A distance below
-		// the first checkpoint leaves previous_level_data null.
+		// At or beyond the last checkpoint, or below the first one, the raw chances of the nearest
+		// checkpoint are used unblended.
 		if (next_level_data == null)
 			return previous_level_data.DifficultyChances;
+		if (previous_level_data == null)
+			return next_level_data.DifficultyChances;
 
 		// At distance 150 between checkpoints 100 and 200, alpha is 0.5, giving the midpoint of
 		// each chance.

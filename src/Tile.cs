@@ -36,11 +36,11 @@ public class Tile : MonoBehaviour {
 		if (start_block != null) {
 			startBlock = start_block.GetComponent<StartBlock>();
 
-			// Extends the start trigger 5 units in z and shifts its center 5 units in the same
+			// Extends the start trigger 5 units in z and shifts its center half that in the same
 			// direction, so the added length lies on the positive z side.
 			BoxCollider box_collider = start_block.GetComponent<BoxCollider>();
 			Vector3 center = box_collider.center;
-			center.z += 5.0f;
+			center.z += 2.5f;
 			Vector3 size = box_collider.size;
 			size.z += 5.0f;
 			box_collider.center = center;

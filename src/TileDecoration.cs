@@ -80,9 +80,9 @@ public class TileDecoration : MonoBehaviour
 
     public Bounds GetBounds()
     {
-        // Starts as an empty box at the origin, so the result always contains the tile's local
+        // Starts as an empty box at the tile's position, so the result always contains the tile's
         // origin point.
-        var bounds = new Bounds();
+        var bounds = new Bounds(transform.position, Vector3.zero);
         var mesh_renderers = GetComponentsInChildren<MeshRenderer>();
         foreach (var mesh_renderer in mesh_renderers)
         {

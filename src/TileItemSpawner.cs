@@ -13,10 +13,12 @@ public class TileItemSpawner : MonoBehaviour {
 	}
 
 	public void SpawnItem() {
-		// Clears the children left from an earlier spawn before choosing a new item.
+		// Returns the item of an earlier spawn to its pool and clears the other children left
+		// before choosing a new item.
+		if (itemInstance != null && itemInstance.transform.parent == transform) { itemInstance.ReturnToPool(0f); }
 		transform.DestroyChildren();
 
-		if (CheatManager.Instance.Data.DisableItems) { return; }
+		if (CheatManager.Instance != null && CheatManager.Instance.Data.DisableItems) { return; }
 		// No items are spawned while a pursuer is active.
 		if (PursuerManager.Instance.CurrentPursuer.Value != null) { return; }
 

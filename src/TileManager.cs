@@ -412,7 +412,8 @@ public class TileManager : MonoBehaviour
 
     private bool MustForceSmallTile()
     {
-        if (levelGenerationOptions == null)
+        if (levelGenerationOptions == null ||
+            levelGenerationOptions.GameplayTilesGenerationMaxDistance <= 0)
         {
             return false;
         }
@@ -636,7 +637,7 @@ public class TileManager : MonoBehaviour
         MainPlayer.Instance.Movement.ResetLane();
 
         if (levelGenerationOptions != null &&
-            levelGenerationOptions.GameplayTilesGenerationMaxDistance >= 0)
+            levelGenerationOptions.GameplayTilesGenerationMaxDistance > 0)
         {
             // The limit becomes an absolute z measured from the end of the transition tiles.
             levelGenerationOptions.GameplayTilesGenerationMaxDistance += (int)lastTile.EndBlock.position.z;

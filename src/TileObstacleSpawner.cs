@@ -45,12 +45,14 @@ public class TileObstacleSpawner : MonoBehaviour {
 	}
 
 	protected void OnApplicationQuit() {
-		if (obstacleInstance != null) { obstacleInstance.ReturnToPool(); }
+		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
 	}
 
 	public void InstantiateObstacle() {
-		// Returns any previous obstacle first so re-running this does not leak rented instances.
-		if (obstacleInstance != null) { obstacleInstance.ReturnToPool(); }
+		// Returns any previous obstacle still held first so re-running this does not leak rented
+		// instances, and forgets it so no later call returns it again.
+		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
+		obstacleInstance = null;
 
 		LevelData data = null;
 		// Clearing the debug prefab here means the level data choice is always used.

@@ -28,7 +28,7 @@ public class TilePursuerSpawner : MonoBehaviour {
 		Gizmos.DrawWireSphere(transform.position + Vector3.up, 1);
 	}
 
-	public void Reset() { pursuerInstance.Reset(); }
+	public void Reset() { if (pursuerInstance != null) { pursuerInstance.Reset(); } }
 
 	private Pursuer InstantiatePursuer(Pursuer pursuer_prefab) {
 		pursuerInstance = Instantiate(pursuer_prefab, transform.position, Quaternion.identity);

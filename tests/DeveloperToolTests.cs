@@ -90,4 +90,27 @@ public class DeveloperToolTests : GameTest
 			Environment.CurrentDirectory = project;
 		}
 	}
+
+	[Fact]
+	public void OptimizeTileMergesATileWithBuildingsOnOneSideOnly()
+	{
+		string project = Environment.CurrentDirectory;
+		Environment.CurrentDirectory = Directory.CreateDirectory(DataPath).FullName;
+		try
+		{
+			// Both sides are set to merge, but the source tile's buildings stand on the right only.
+			Object.DestroyImmediate(GameAssets.LodSourceTile.transform.Find("Buildings/Left").gameObject);
+			Assert.Equal("called LODCreator.OptimizeTile", Run("call LODCreator.OptimizeTile"));
+
+			Transform copy = Object.FindObjectsOfType<TileDecoration>().Single(tile => tile.name == "TownDecorationSource_Optimized").transform;
+			Assert.Null(copy.Find("Buildings/Right"));
+			Assert.Null(copy.Find("Buildings/Left_LOD"));
+			Assert.Equal(16, copy.Find("Buildings/Right_LOD/MeshBuildings_Right_LOD_1").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+			Assert.True(File.Exists("Assets/__ChickenTown/Resources/Tiles/Town/Decoration/Small/TownDecorationSource_Optimized.prefab"));
+		}
+		finally
+		{
+			Environment.CurrentDirectory = project;
+		}
+	}
 }

@@ -464,3 +464,41 @@ public class WindowStackTests : RunTest
 		Assert.Equal(GameState.Paused, GameManager.Instance.State.Value);
 	}
 }
+
+public class LevelGenerationTests : RunTest
+{
+	// A limit of zero or less is none: the sewer lays its big tile after two small ones, and no
+	// end tile.
+	[Theory]
+	[InlineData(-1)]
+	[InlineData(0)]
+	public void ALevelWithNoDistanceLimitGoesOnWithItsBigTiles(int max_distance)
+	{
+		Play();
+		string[] tiles = TransitionToSewer(max_distance);
+		Assert.DoesNotContain("SewerEnd", tiles);
+		Assert.Equal("SewerBig1", tiles[2]);
+	}
+
+	[Fact]
+	public void ASmallTileForcedAtTheLevelEndLeavesTheBigTileToTheNextVisit()
+	{
+		Play();
+		// The limit of 180 ends the level after three small tiles; the third, forced small so as
+		// not to overshoot, came when the big tile was due.
+		string[] tiles = TransitionToSewer(180);
+		Assert.Equal(4, tiles.Length);
+		Assert.Equal("SewerEnd", tiles[3]);
+		Assert.Equal("SewerBig1", TransitionToSewer(-1)[0]);
+	}
+
+	// The gameplay tiles laid by a transition to the sewer, the track laid 300 ahead of the player.
+	private string[] TransitionToSewer(int max_distance)
+	{
+		Run("set TileManager.tileInstantiationDistance 300");
+		Player.Input.Deactivate();
+		TileManager.Instance.StartCoroutine(TileManager.Instance.TransitionToLevel(GameAssets.Sewer, new TileManager.LevelGenerationOptions { GameplayTilesGenerationMaxDistance = max_distance }));
+		RunWhile(() => !Player.Input.enabled);
+		return Object.FindObjectsOfType<Tile>().Where(tile => !tile.name.StartsWith("SewerTransition")).OrderBy(tile => tile.transform.position.z).Select(tile => tile.name.Replace("(Clone)", "")).ToArray();
+	}
+}
