@@ -52,11 +52,16 @@ namespace SynoNix
         {
             Tween tween = this.CreateTween();
 
-            // setup
-            AddOnCompletedAction(on_completed_action);
-
-            // start
-            this.SetupTween(tween).OnComplete(this.CallCompletedActions).Play();
+            // start: the actions added through AddOnCompletedAction, then this start's own action,
+            // which runs once
+            this.SetupTween(tween).OnComplete(() =>
+            {
+                this.CallCompletedActions();
+                if (on_completed_action != null)
+                {
+                    on_completed_action();
+                }
+            }).Play();
         }
 
         public void AddOnCompletedAction(Action on_completed_action)
@@ -94,14 +99,11 @@ namespace SynoNix
         }
 
         /// <summary>
-        /// Runs every action added so far, in the order they were added, and forgets them so each
-        /// runs once.
+        /// Runs every action added so far, in the order they were added.
         /// </summary>
         private void CallCompletedActions()
         {
-            List<Action> actions = this.onCompletedActions;
-            this.onCompletedActions = new List<Action>();
-            foreach (var action in actions)
+            foreach (var action in this.onCompletedActions)
             {
                 action();
             }
