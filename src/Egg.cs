@@ -138,19 +138,19 @@ public class Egg : PathableObject
 
 	protected void Update()
 	{
-		if (fxMultiplierInstance == null || fxMultiplierInstance.gameObject == null || MainPlayer.Instance == null)
+		if (MainPlayer.Instance == null)
 		{
 			return;
 		}
 
-		if (fxMultiplierInstance.gameObject.activeInHierarchy)
+		if (fxMultiplierInstance != null && fxMultiplierInstance.gameObject.activeInHierarchy)
 		{
 			if (ScoreManager.Instance.DoubleScoreBonus.Value == 1)
 			{
 				UnmultiplyEgg();
 			}
 		}
-		else
+		else if (fxMultiplierInstance != null)
 		{
 			if (ScoreManager.Instance.DoubleScoreBonus.Value == 2)
 			{
@@ -326,6 +326,7 @@ public class Egg : PathableObject
 
 		meshRenderer.enabled = false;
 
-		returnToPoolTimer = fxPickingInstance.LifeSpan;
+		// With no pickup effect to wait for, the egg goes back to the pool on its next update.
+		returnToPoolTimer = fxPickingInstance != null ? fxPickingInstance.LifeSpan : Mathf.Epsilon;
 	}
 }

@@ -182,8 +182,8 @@ public class EggPath : MonoBehaviour
 		for (int i = 0, count = eggCount; i < count; ++i)
 		{
 			// local_time is really the forward distance; dividing by speed below turns it into
-			// time. eggCount must be at least 2, otherwise this divides by zero.
-			float local_time = (trajectoryLenght / (count - 1)) * i;
+			// time. A single egg sits at the top of the arc.
+			float local_time = count > 1 ? (trajectoryLenght / (count - 1)) * i : trajectoryLenght * .5f;
 			// Height of a ballistic arc written in distance x: y = x*vy/vx - g*x²/(2*vx²), zero at
 			// both ends.
 			float y_offset = local_time * speed_vector.y / speed_vector.x - 0.5f * (-Physics.gravity.y) * (local_time * local_time / (speed_vector.x * speed_vector.x));

@@ -215,6 +215,7 @@ public class FollowCamera : MonoBehaviour
     if (changeLaneTweener != null)
       changeLaneTweener.Kill();
 
+    currentOffSetX = xPositionsFollow[1];
     transform.SetLocalX(xPositionsFollow[1]);
   }
 
@@ -253,6 +254,9 @@ public class FollowCamera : MonoBehaviour
   public void TeleportBehindPlayer()
   {
     transform.DOKill();
+    // A running switch is completed at once, so its tweens stop and its state change still happens.
+    if (switchPositionSequence != null)
+      switchPositionSequence.Kill(true);
 
     if (currentCameraState == CameraState.Follow)
     {

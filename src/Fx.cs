@@ -107,6 +107,8 @@ public class Fx : MonoBehaviour
 
 	IEnumerator LoopAudioRoutine()
 	{
+		// The clip Start played comes first.
+		yield return new WaitForSeconds(audioSources[0].clip.length);
 		while (true)
 		{
 			AudioClip audio_clip = audioClips.GetRandomItem();

@@ -88,7 +88,10 @@ public class GameManager : SynoNix.Singleton<GameManager>
 	public void PauseGame()
 	{
 		Time.timeScale = 0f;
-		prePauseState = state.Value;
+		if (state.Value != GameState.Paused)
+		{
+			prePauseState = state.Value;
+		}
 		state.Value = GameState.Paused;
 	}
 

@@ -33,6 +33,7 @@ public class JumpingState : RunningState
     float usedJumpForce;
     EndJumpState endJumpState;
     bool isFalling = false;
+    bool isDiving = false;
     bool hasUpdatedAnimator = false;
     //True if the computed position will make the player change state
     bool needsToChangeState = false;
@@ -54,6 +55,7 @@ public class JumpingState : RunningState
         // MinValue makes the first frame never count as falling.
         previousFrameY = float.MinValue;
         isFalling = false;
+        isDiving = false;
         usedJumpForce = jumpForce;
         // Flight time of a ballistic jump is 2*force/gravity, so this is the forward distance
         // covered before landing; the landing ray aims at this point.
@@ -108,6 +110,7 @@ public class JumpingState : RunningState
         if (endJumpState != EndJumpState.Sliding)
         {
             endJumpState = EndJumpState.Sliding;
+            isDiving = true;
             animator.SetBool("IsCrouching", true);
             animator.SetBool("IsJumping", false);
             startTime = Time.time;
@@ -125,7 +128,8 @@ public class JumpingState : RunningState
 
     protected override void UpAction()
     {
-        // Only records the wish to jump again; it takes effect when the player lands.
+        // Only records the wish to jump again; it takes effect when the player lands. A dive keeps
+        // falling at its own gravity.
         endJumpState = EndJumpState.Jumping;
     }
     #endregion
@@ -217,7 +221,7 @@ public class JumpingState : RunningState
         // Physics.gravity.y is negative, so this yields a positive magnitude.
         float result = - (Physics.gravity.y * gravityMultiplier);
         //Make the player faster if he is falling with the jump button
-        if(endJumpState == EndJumpState.Sliding )
+        if(isDiving)
         {
             result *= cancelJumpFallingSpeedMultiplier;
         }

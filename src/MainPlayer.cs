@@ -351,17 +351,17 @@ public class MainPlayer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resuming calls Play, which restarts whatever clip was last set, loop included.
+	/// Pausing pauses the clip playing and resuming carries it on; a clip already over stays over.
 	/// </summary>
 	private void OnGameStateUpdated(GameState state)
 	{
 		if (state == GameState.Paused)
 		{
-			audioSource.Stop ();
+			audioSource.Pause ();
 		}
 		else if (state == GameState.Running || state == GameState.InPursuit)
 		{
-			audioSource.Play ();
+			audioSource.UnPause ();
 		}
 	}
 

@@ -140,6 +140,11 @@ public class PlayerMovement : MonoBehaviour
 	public void Reset ()
 	{
 		animator.SetFloat ("FlyingPercent", -1);
+		// A post-revive speed tween still running would overwrite the new run's speed.
+		if (tweenerReviveSpeed != null)
+		{
+			tweenerReviveSpeed.Kill ();
+		}
 		speed = minSpeed;
 		CurrentLane.Value = 0;
 		GoToIdleState ();

@@ -173,12 +173,11 @@ public class RunningState : PlayerState
     {
         if(CanDoLeftAction())
         {
-            // Remembered so a blocked switch can return to this lane.
-            movement.PreviousLane = movement.CurrentLane.Value;
-            // Lane -1 is the leftmost; a left press there still overwrites PreviousLane but moves
-            // nothing.
+            // Lane -1 is the leftmost; a left press there moves nothing and keeps PreviousLane.
             if (movement.CurrentLane.Value != -1)
             {
+                // Remembered so a blocked switch can return to this lane.
+                movement.PreviousLane = movement.CurrentLane.Value;
                 movement.CurrentLane.Value--;
                 ChangeLane(false);
                 RotateMesh(false);
@@ -193,9 +192,9 @@ public class RunningState : PlayerState
     {
         if(CanDoRightAction())
         {
-            movement.PreviousLane = movement.CurrentLane.Value;
             if (movement.CurrentLane.Value != 1)
             {
+                movement.PreviousLane = movement.CurrentLane.Value;
                 movement.CurrentLane.Value++;
                 ChangeLane(true);
                 RotateMesh(true);
@@ -247,7 +246,7 @@ public class RunningState : PlayerState
         }
         // The animation speeds up with run speed, using the same factor that shortens the switch
         // time.
-        animator.SetFloat("ChangeLaneSpeed", movement.GetLerpedValueBySpeedRatio(laneChangeTimeMultiplierMaxSpeed));
+        animator.SetFloat("ChangeLaneSpeed", 1.0f / movement.GetLerpedValueBySpeedRatio(laneChangeTimeMultiplierMaxSpeed));
         animator.Play("Running", 0, 0);
         mainPlayer.PlaySound(changeLaneAudio, 1.0f, false);
     }
@@ -355,9 +354,9 @@ public class RunningState : PlayerState
         {
             MissionEventType event_type = MissionEventType.InputJump;
             Vector3 origin;
-            origin = new Vector3();
-            // The slide branch also shifts one lane left. If no input is held, origin stays at the
-            // world origin with the jump event.
+            origin = transform.position + Vector3.up * nearMissYOffset;
+            // The slide stays in the lane, under the obstacle. If no input is held, origin stays on
+            // the ray that found the obstacle, so there is no bonus.
             if (input.CurrentInputData.InputLeft)
             {
                 origin = transform.position + Vector3.up / 2 - Vector3.right * Singleton<OptionsManager>.Instance.Data.LaneSize;
@@ -365,7 +364,7 @@ public class RunningState : PlayerState
             }
             else if (input.CurrentInputData.InputDown)
             {
-                origin = transform.position + Vector3.up / 10 - Vector3.right * Singleton<OptionsManager>.Instance.Data.LaneSize;
+                origin = transform.position + Vector3.up / 10;
                 event_type = MissionEventType.InputSlide;
             }
             else if (input.CurrentInputData.InputRight)

@@ -113,6 +113,20 @@ public class ControlsTests : RunTest
 		Assert.Equal(side, Player.Movement.CurrentLane.Value);
 		Assert.Equal(side * LaneSize, Player.transform.position.x, 3);
 	}
+
+	[Fact]
+	public void UpDuringADiveKeepsTheDiveFalling()
+	{
+		Play();
+		Run("key UpArrow");
+		Run("wait 0.5");
+		Run("key DownArrow");
+		Run("wait 0.2");
+		float height = Player.transform.position.y;
+		Run("key UpArrow");
+		Run("wait 0.04");
+		Assert.True(Player.transform.position.y < height);
+	}
 }
 
 public class NearMissTests : RunTest
@@ -134,6 +148,16 @@ public class NearMissTests : RunTest
 		Assert.True(Screen().ContainsKey("nearMissText"));
 		Assert.Equal(1.0f / 3.0f, near_miss.Completion, 3);
 		Assert.True(Player.IsAlive.Value);
+	}
+
+	[Fact]
+	public void SlidingIntoTheBlockAddsNoBonus()
+	{
+		PlayOn("TownEasySmall1");
+		RunTo(91.0f);
+		Run("key DownArrow");
+		RunWhile(() => Player.IsAlive.Value);
+		Assert.Equal(0, BonusScore);
 	}
 }
 
@@ -270,6 +294,24 @@ public class EggTests : RunTest
 		RunTo(Player.transform.position.z + 40.0f);
 		Assert.Equal(eggs + 6 * 2, ScoreManager.Instance.EggCount.Value);
 		Assert.Equal(score + 6 * 2 * 3, BonusScore);
+	}
+
+	[Theory]
+	[InlineData("effectPrefab")]
+	[InlineData("fxMultiplierPrefab")]
+	public void AnEggWithoutOneOfItsEffectsStillGoesBackToThePool(string effect)
+	{
+		// The egg prefab loses the effect before the pools are filled.
+		Start("call PlayerProgressionManager.CompleteTutorials", "set Egg." + effect + " null");
+		PlayOn("TownEasySmall1");
+		EggPath line = Object.FindObjectsOfType<EggPath>().Single(path => path.transform.position == new Vector3(-LaneSize, 0.0f, 70.0f));
+		Egg[] eggs = line.GetComponentsInChildren<Egg>();
+
+		Run("key LeftArrow");
+		RunTo(84.0f);
+		Assert.Equal(6, ScoreManager.Instance.EggCount.Value);
+		Run("wait 1");
+		Assert.All(eggs, egg => Assert.Same(PoolManager.Instance.transform.Find("Pools/Egg"), egg.transform.parent));
 	}
 }
 
@@ -415,6 +457,17 @@ public class PauseTests : RunTest
 		Run("wait 1");
 		Assert.Equal("interactable", Screen()["button playButton"]);
 	}
+
+	[Fact]
+	public void PausingTwiceStillResumesTheRun()
+	{
+		Play();
+		Run("tap pauseButton");
+		Run("call GameManager.PauseGame");
+		Run("tap resumeButton");
+		RunWhile(() => Time.timeScale == 0.0f);
+		Assert.Equal(GameState.Running, GameManager.Instance.State.Value);
+	}
 }
 
 public class WindowStackTests : RunTest
@@ -462,5 +515,35 @@ public class WindowStackTests : RunTest
 		Run("wait 0.1");
 		Assert.Equal("interactable", Screen()["button resumeButton"]);
 		Assert.Equal(GameState.Paused, GameManager.Instance.State.Value);
+	}
+}
+
+public class CameraTests : RunTest
+{
+	[Fact]
+	public void TheSewerOpensWithTheCameraSettledBehindThePlayer()
+	{
+		// The cheats' sewer item lies on the start tile at z 25, in the middle lane: the player
+		// takes it while switching to the left lane.
+		Run("set CheatManager.enabled true");
+		Run("key S");
+		Play();
+		RunTo(23.0f);
+		Run("key LeftArrow");
+		RunWhile(() => Player.ActiveItemEffects.Count == 0);
+		Transform camera = FollowCamera.Instance.transform;
+
+		// The player, idle through the change of level, starts the sewer in the middle lane, and
+		// the camera with him.
+		RunWhile(() => Player.Movement.CurrentState is IdleState);
+		Run("wait 0.1");
+		Assert.Equal(0.0f, camera.position.x, 2);
+
+		// Once the screen clears, the camera follows the croco's pursuit without moving on.
+		RunWhile(() => !Player.Input.enabled);
+		float height = camera.position.y;
+		Run("wait 1");
+		Assert.Equal(height, camera.position.y, 2);
+		Assert.True(Player.IsAlive.Value);
 	}
 }
