@@ -76,6 +76,12 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
 
     public override void CancelEffect()
     {
+        // A cancel before the transition's pre fade out still puts back the player's scale.
+        if (playerScaleTweener != null)
+        {
+            playerScaleTweener.Kill();
+            scaledTransform.localScale = previousScale;
+        }
         Destroy(gameObject);
     }
 
@@ -141,8 +147,8 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
         if (endEffectOnTriggerEnter)
         {
             enabled = false;
-            // The subscription is not disposed here.
-            MainPlayer.Instance.OnTriggerEnterAsObservable().Subscribe(CheckEndEffectTrigger);
+            // The subscription ends when the effect is destroyed.
+            MainPlayer.Instance.OnTriggerEnterAsObservable().Subscribe(CheckEndEffectTrigger).AddTo(this);
         }
         else
         {
@@ -169,7 +175,7 @@ public abstract class ChangeLevelItemEffect : ItemEffect<ChangeLevelEffectData>
             playerScaleTweener.Kill();
         }
         scaledTransform.localScale = previousScale;
-        return PreFadeOutRoutineInternal();
+        yield return PreFadeOutRoutineInternal();
     }
 
     /// <summary>

@@ -58,6 +58,8 @@ public class FlyEffect : ItemSpecialEffect<FlyEffectData>
         if (state.Value == SpecialEffectState.InUse)
         {
             ResetPlayer();
+            mainPlayer.Movement.GoToRunningState();
+            mainPlayer.DetachProp(rocketInstance);
         }
     }
 
@@ -93,7 +95,6 @@ public class FlyEffect : ItemSpecialEffect<FlyEffectData>
     {
         if (state.Value != SpecialEffectState.InUse) return;
 
-        InstantiateEndFx();
         if (CanEndFly())
         {
             RaycastHit hitData;

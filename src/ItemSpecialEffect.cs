@@ -122,6 +122,7 @@ public abstract class ItemSpecialEffect<_DATA_TYPE> : ItemEffect<_DATA_TYPE>, II
 		if(state.Value != SpecialEffectState.InUse)
 			return;
 		
+		InstantiateEndFx();
 		transform.SetParent( ItemManager.Instance.transform, true, true, false );
 		state.Value = SpecialEffectState.InCooldown;
 		// cooldown is kept apart from lifeSpan because TimerRatio divides by it while lifeSpan

@@ -342,6 +342,8 @@ public class Pursuer : MonoBehaviour
     /// </summary>
     private void CatchPlayer()
     {
+        // A failed catch lets Update queue the next one.
+        isTryingToCatch = false;
         if(MainPlayer.Instance.TryKill(gameObject))
         {
             isRunning = false;

@@ -20,7 +20,14 @@ public class PursuerAttackTrigger : MonoBehaviour
         {
             // Random.Range on floats includes both ends; the attack is ignored unless the attacker
             // is level-triggered.
-            DOTween.Sequence().AppendInterval(Random.Range(activationTimeRandomMin, activationTimeRandomMax)).AppendCallback(pursuer_croco_attack.Attack);
+            // A pursuer destroyed during the delay does not attack.
+            DOTween.Sequence().AppendInterval(Random.Range(activationTimeRandomMin, activationTimeRandomMax)).AppendCallback(() =>
+            {
+                if (pursuer_croco_attack != null)
+                {
+                    pursuer_croco_attack.Attack();
+                }
+            });
         }
     }
 }

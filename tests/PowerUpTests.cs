@@ -397,6 +397,72 @@ public class PowerUpTests : GameTest
 		Assert.Equal(new Vector3(20.0f, 12.0f), controller.bias);
 	}
 
+	[Fact]
+	public void TheSewerDetourShrinksThePlayerUntilTheScreenIsDarkAndBringsHimBackAtFullSize()
+	{
+		Play("set CheatManager.enabled true");
+		Vector3 scale = MainPlayer.Instance.transform.localScale;
+		Run("key S");
+		Assert.True(RunUntil(() => MainPlayer.Instance.ActiveItemEffects.Count == 1, 3.0f, () => 0));
+
+		Run("wait 0.5");
+		Assert.True(MainPlayer.Instance.transform.localScale.x < scale.x * 0.5f);
+		Assert.Equal(LevelType.Town, TileManager.Instance.CurrentLevelData.Type);
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null, 8.0f));
+		Assert.Equal(scale, MainPlayer.Instance.transform.localScale);
+	}
+
+	[Fact]
+	public void MidasTakesItsLoopFxAwayAndPlaysItsEndFxWhenItsUseEnds()
+	{
+		Play("call PlayerProgressionManager.UnlockItems", "set NoCheatData.DisableObstacles true", "set NoCheatData.DisableItems true");
+		Func<string, int> fx_count = name => Object.FindObjectsOfType<Fx>().Count(fx => fx.name == name);
+		Run("tap button 2");
+		Run("wait 0.1");
+		Assert.Equal(1, fx_count("ItemLoopFx(Clone)"));
+
+		Assert.True(RunUntil(() => Special(ItemEffectType.Midas).State.Value == SpecialEffectState.InCooldown, 8.0f));
+		Run("wait 0.1");
+		Assert.Equal(0, fx_count("ItemLoopFx(Clone)"));
+		Assert.Equal(1, fx_count("ItemEndFx(Clone)"));
+	}
+
+	[Fact]
+	public void ARefillTakenAsTheFlightStartsLeavesTheRunnerRunningWithoutTheRocket()
+	{
+		Play("call PlayerProgressionManager.UnlockItems", "set NoCheatData.DisableObstacles true");
+		Place("RefillItem", Mathf.RoundToInt(MainPlayer.Instance.transform.position.x / OptionsManager.Instance.Data.LaneSize), 0.5f);
+		Run("tap button 1");
+		Run("wait 0.5");
+
+		Assert.Equal(SpecialEffectState.Ready, Special(ItemEffectType.Fly).State.Value);
+		Assert.DoesNotContain(Object.FindObjectsOfType<PlayerProp>(), prop => prop.name == "Rocket(Clone)");
+		Assert.IsType<RunningState>(MainPlayer.Instance.Movement.CurrentState);
+		float z = MainPlayer.Instance.transform.position.z;
+		Run("wait 0.5");
+		Assert.True(MainPlayer.Instance.transform.position.z > z + 2.0f);
+	}
+
+	[Fact]
+	public void PollyWhoFailedToCatchTheInvulnerablePlayerCatchesHimOnceHeIsNoLonger()
+	{
+		// Polly catches the player once; a gem revives him, invulnerable until the time is set to 0.
+		Run("call PlayerProgressionManager.RemoveFirstRun");
+		Play("set NoCheatData.UnlockPursuit true", "set TownLevelData.PursuitMinChanceTrigger 0", "set NoCheatData.DisableObstacles true", "set MainPlayer.invulnerableTime 600");
+		Assert.True(RunUntil(() => !MainPlayer.Instance.IsAlive.Value, 60.0f));
+		Run("wait 2.5");
+		Assert.Equal("tapped ButtonElement", Run("tap ButtonElement"));
+		// Straight on in his lane, so she stays right behind him.
+		Assert.True(RunUntil(() => PursuerManager.Instance.CurrentPursuer.Value != null && PursuerManager.Instance.CurrentPursuer.Value.IsActive.Value, 60.0f, null, false));
+		Pursuer polly = PursuerManager.Instance.CurrentPursuer.Value;
+		Assert.True(RunUntil(() => MainPlayer.Instance.transform.position.z - polly.transform.position.z < 1.0f, 10.0f, null, false));
+		RunUntil(() => false, 1.0f, null, false);
+		Assert.True(MainPlayer.Instance.IsAlive.Value);
+
+		Run("set MainPlayer.invulnerableTime 0");
+		Assert.True(RunUntil(() => !MainPlayer.Instance.IsAlive.Value, 3.0f, null, false));
+	}
+
 	// ---------------------------------------------------------------------------------------------
 
 	private static IItemSpecialEffect Special(ItemEffectType type)
