@@ -23,7 +23,7 @@ public abstract class ItemEffect<_DATA_TYPE_> : ItemEffect where _DATA_TYPE_ : I
     [SerializeField]
     Fx endFxPrefab;
 
-    PlayerProp playerPropInstance;
+    protected PlayerProp playerPropInstance;
 
     public _DATA_TYPE_ CurrentData { get; private set; }
 
