@@ -8,14 +8,18 @@ public class TileItemSpawner : MonoBehaviour {
 	private PooledObject itemInstance;
 
 	protected void OnDestroy() {
-		// A picked item is back in its pool already.
+		ReturnHeldItem();
+	}
+
+	// A picked item is back in its pool already.
+	private void ReturnHeldItem() {
 		if (itemInstance != null && itemInstance.transform.parent == transform) { itemInstance.ReturnToPool(0f); }
 	}
 
 	public void SpawnItem() {
 		// Returns the item of an earlier spawn to its pool and clears the other children left
 		// before choosing a new item.
-		if (itemInstance != null && itemInstance.transform.parent == transform) { itemInstance.ReturnToPool(0f); }
+		ReturnHeldItem();
 		transform.DestroyChildren();
 
 		if (CheatManager.Instance != null && CheatManager.Instance.Data.DisableItems) { return; }

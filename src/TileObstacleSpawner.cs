@@ -40,18 +40,22 @@ public class TileObstacleSpawner : MonoBehaviour {
 	}
 
 	protected void OnDestroy() {
-		// An obstacle destroyed on the way (shield, Midas, chaser) is back in its pool already.
-		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
+		ReturnHeldObstacle();
 	}
 
 	protected void OnApplicationQuit() {
+		ReturnHeldObstacle();
+	}
+
+	// An obstacle destroyed on the way (shield, Midas, chaser) is back in its pool already.
+	private void ReturnHeldObstacle() {
 		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
 	}
 
 	public void InstantiateObstacle() {
 		// Returns any previous obstacle still held first so re-running this does not leak rented
 		// instances, and forgets it so no later call returns it again.
-		if (obstacleInstance != null && obstacleInstance.transform.parent == transform) { obstacleInstance.ReturnToPool(); }
+		ReturnHeldObstacle();
 		obstacleInstance = null;
 
 		LevelData data = null;
