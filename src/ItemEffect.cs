@@ -50,7 +50,7 @@ public abstract class ItemEffect : MonoBehaviour
 
     public abstract void Initialize();
 
-    public abstract Single TimerRatio { get; }
+    public abstract float TimerRatio { get; }
     public abstract bool HasLifeSpan { get; }
     public abstract string GetDescription(int level);
     public abstract string GetLevelUpgradeDescription(int level);
