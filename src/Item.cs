@@ -54,7 +54,7 @@ public class Item : PooledObject
             Debug.LogWarning("Item " + gameObject.name + " has no effectPrefab");
             return;
         }
-        Fx effectInstance = Instantiate(effectPrefab, transform.position, transform.rotation) as Fx;
+        Fx effectInstance = Instantiate(effectPrefab, transform.position, transform.rotation);
         effectInstance.PitchMultiplier = PitchMultiplier;
     }
 }

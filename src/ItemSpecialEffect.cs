@@ -129,7 +129,7 @@ public abstract class ItemSpecialEffect<_DATA_TYPE> : ItemEffect<_DATA_TYPE>, II
 		state.Value = SpecialEffectState.InCooldown;
 		// cooldown is kept apart from lifeSpan because TimerRatio divides by it while lifeSpan
 		// counts down.
-		lifeSpan = cooldown = (float) ItemManager.Instance.GetSpecialItemCooldown();
+		lifeSpan = cooldown = ItemManager.Instance.GetSpecialItemCooldown();
 		enabled = true;
 	}
 
