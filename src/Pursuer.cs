@@ -492,35 +492,35 @@ public class Pursuer : MonoBehaviour
     /// </summary>
     private bool CanResumeRunAtPlayerPosition()
     {
-        bool right_is_safe = false;
-        bool left_is_safe = false;
+        bool lane_is_safe = false;
+        bool above_is_safe = false;
 
         RaycastHit hit;
         if (Physics.Raycast(playerTransform.position - playerTransform.forward * startRunOffSetZ + Vector3.up, playerTransform.forward, out hit, 5.0f))
         {
             if (hit.transform.tag != "obstacle")
             {
-                right_is_safe = true;
+                lane_is_safe = true;
             }
         }
         else
         {
-            right_is_safe = true;
+            lane_is_safe = true;
         }
 
         if (Physics.Raycast(playerTransform.position - playerTransform.forward * startRunOffSetZ + Vector3.up * 5.0f, Vector3.down, out hit, 5.0f))
         {
             if (hit.transform.tag != "obstacle")
             {
-                left_is_safe = true;
+                above_is_safe = true;
             }
         }
         else
         {
-            left_is_safe = true;
+            above_is_safe = true;
         }
 
-        return right_is_safe && left_is_safe;
+        return lane_is_safe && above_is_safe;
     }
 
     private IEnumerator StartPursuit()

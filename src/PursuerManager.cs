@@ -125,8 +125,8 @@ public class PursuerManager : MonoBehaviour
 
         // The pursuer is kept locally because the property is cleared before the game object is
         // destroyed.
-        var map_object = currentPursuer.Value;
-        map_object.Die();
+        var pursuer = currentPursuer.Value;
+        pursuer.Die();
         // Read before the property is set to null, since the flag is needed after clearing.
         bool can_trigger_event_mission = currentPursuer.Value.CanActivatePursuitMissionEvents;
         currentPursuer.Value = null;
@@ -148,7 +148,7 @@ public class PursuerManager : MonoBehaviour
         // Listeners run while the game object still exists and after CurrentPursuer is already
         // null.
         TriggerDiedActions();
-        Destroy(map_object.gameObject);
+        Destroy(pursuer.gameObject);
     }
 
     private void TriggerSpawnActions()
