@@ -307,9 +307,9 @@ public class FollowCamera : MonoBehaviour
     // default 8 and a 4-unit gap it is 0.5. Lerp clamps values outside 0..1.
     var lerpRatio = (MainPlayer.Instance.transform.position.z - PursuerManager.Instance.CurrentPursuer.Value.transform.position.z) / pursuerStartOffSetZ;
      
-    var mainPlayerZ = MainPlayer.Instance.transform.position;
-    var endPos = new Vector3(cameraSettings.PositionX, currentOffSetY, mainPlayerZ.z + currentOffSetZ);
-    var startPos = new Vector3(cameraSettings.NearlyPosition.x, cameraSettings.NearlyPosition.y, mainPlayerZ.z + cameraSettings.NearlyPosition.z);
+    var mainPlayerPosition = MainPlayer.Instance.transform.position;
+    var endPos = new Vector3(cameraSettings.PositionX, currentOffSetY, mainPlayerPosition.z + currentOffSetZ);
+    var startPos = new Vector3(cameraSettings.NearlyPosition.x, cameraSettings.NearlyPosition.y, mainPlayerPosition.z + cameraSettings.NearlyPosition.z);
 
     transform.position = Vector3.Lerp(startPos, endPos, lerpRatio);
     transform.rotation = Quaternion.Euler(Vector3.Lerp(cameraSettings.NearlyRotation, cameraSettings.FarRotation, lerpRatio));

@@ -122,11 +122,11 @@ public class GyroState : RunningState
         final_x_position = Mathf.Lerp(mainPlayer.MovingTransform.position.x, final_x_position, horizontalSpeed * Time.deltaTime);
         final_x_position = Mathf.Clamp(final_x_position, -laneSize, laneSize);
         float currentFramePosition = final_x_position - original_x;
-        var rotationTarget = mainPlayer.MovingTransform.rotation;
+        var currentRotation = mainPlayer.MovingTransform.rotation;
         // Banks the mesh in proportion to this frame's sideways step, so it leans more the faster
         // it slides.
         Quaternion target = Quaternion.Euler(0, 0, -(currentFramePosition * trolleyTiltForce));
-        mainPlayer.MovingTransform.rotation = Quaternion.Slerp(rotationTarget, target, Time.deltaTime * trolleyTiltSpeed);
+        mainPlayer.MovingTransform.rotation = Quaternion.Slerp(currentRotation, target, Time.deltaTime * trolleyTiltSpeed);
         
         computed_future_position.x = final_x_position;
         // Keeps the player from sinking below zero height.

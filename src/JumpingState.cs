@@ -178,11 +178,11 @@ public class JumpingState : RunningState
         if (isFalling)
         {
             RaycastHit hit;
-            Vector3 future_ray_end_point = mainPlayer.transform.position;
-            Vector3 raycast_direction = landingPosition - future_ray_end_point;
+            Vector3 raycast_origin = mainPlayer.transform.position;
+            Vector3 raycast_direction = landingPosition - raycast_origin;
             raycast_direction.Normalize();
             // Casts toward the expected landing point; trigger colliders do not count as ground.
-            if (Physics.Raycast(future_ray_end_point, raycast_direction, out hit) && !hit.collider.isTrigger)
+            if (Physics.Raycast(raycast_origin, raycast_direction, out hit) && !hit.collider.isTrigger)
             {
                 // Lands when the arc would pass below the hit point or the ground is within the
                 // threshold, snapping height to the hit.
