@@ -65,9 +65,8 @@ public class LevelTileDataInterpolateDifficulty : LevelTileData
 		debugString += " - normalized_difficulty_table : " + string.Join(",", normalized_difficulty_table.Select(f => f.ToString(System.Globalization.CultureInfo.CurrentCulture)).ToArray());
 		float[] cumulated_difficulty_table = GetCumulatedDifficultyTable(normalized_difficulty_table);
 		debugString += " - sorted_difficulty_table : " + string.Join(",", cumulated_difficulty_table.Select(f => f.ToString(System.Globalization.CultureInfo.CurrentCulture)).ToArray());
-		// Despite its name, this overload draws a random difficulty index from the cumulative
-		// table.
-		int difficultyRandom = GetNormalizedDifficultyTable(cumulated_difficulty_table);
+		// Draws a random difficulty index from the cumulative table.
+		int difficultyRandom = GetRandomDifficulty(cumulated_difficulty_table);
 		debugString += " - difficulty : " + difficultyRandom.ToString();
 
 		TilesByDifficulty tiles = tilesByDifficulty[difficultyRandom];
@@ -151,7 +150,7 @@ public class LevelTileDataInterpolateDifficulty : LevelTileData
 		return result;
 	}
 
-	private int GetNormalizedDifficultyTable(float[] cumulated_difficulty_table)
+	private int GetRandomDifficulty(float[] cumulated_difficulty_table)
 	{
 		float random = Random.value;
 
