@@ -302,14 +302,14 @@ public class LODCreator : MonoBehaviour
 
     private void SetupBuildingsLaneLOD(string lane_name, Transform buildings_transform)
     {
-        var right_buildings_transform = buildings_transform.Find(lane_name);
-        if (right_buildings_transform == null)
+        var lane_transform = buildings_transform.Find(lane_name);
+        if (lane_transform == null)
         {
             return;
         }
-        for (int i = 0; i < right_buildings_transform.childCount; i++)
+        for (int i = 0; i < lane_transform.childCount; i++)
         {
-            var building_transform = right_buildings_transform.GetChild(i);
+            var building_transform = lane_transform.GetChild(i);
             var building_go = building_transform.gameObject;
             // Only children named with the Building prefix get detail levels; other objects pass
             // through unchanged.
