@@ -67,7 +67,7 @@ public class Tile : MonoBehaviour {
 
 				death_floor.transform.localPosition = TileManager.Instance.CurrentLevelData.DeathFloorPosition;
 
-				BoxCollider box = death_floor.AddComponent<BoxCollider>() as BoxCollider;
+				BoxCollider box = death_floor.AddComponent<BoxCollider>();
 
 				box.isTrigger = true;
 

@@ -201,7 +201,7 @@ public class TileManager : MonoBehaviour
                 yield break;
             }
 
-            start_tile_go = Instantiate(startTilePrefab) as GameObject;
+            start_tile_go = Instantiate(startTilePrefab);
             start_tile_go.transform.position = Vector3.zero;
             start_tile_go.transform.rotation = Quaternion.Euler(Vector3.zero);
         }
@@ -451,7 +451,7 @@ public class TileManager : MonoBehaviour
             prefab = __debugForcedTilePrefab;
         }
 
-        Tile tile_instance = Instantiate(prefab, position, orientation) as Tile;
+        Tile tile_instance = Instantiate(prefab, position, orientation);
         // Tiles built after the end tile is reached are initialised with can_update_floor false.
         tile_instance.Initialize(can_update_floor: hasReachedEndTile == false);
 
