@@ -23,10 +23,10 @@ public class MissionDataDistance : MissionData {
             return;
         }
 
-        int score = ScoreManager.Instance.Distance.Value;
-        float difference = score - previousDistance;
+        int distance = ScoreManager.Instance.Distance.Value;
+        float difference = distance - previousDistance;
         IncreaseAmount(difference);
-        previousDistance = score;
+        previousDistance = distance;
     }
 
     /// <summary>
