@@ -9,15 +9,15 @@ public class UIEggBoxCountText : MonoBehaviour
 	}
 
 	public void Awake() {
-		Text hard_coin_count_text = GetComponent<Text>();
+		Text egg_box_count_text = GetComponent<Text>();
 
 		// With no Text on this object, nothing is subscribed.
-		if (hard_coin_count_text != null) {
+		if (egg_box_count_text != null) {
 			PlayerProgressionManager.Instance.EggBoxCount
 				.TakeUntilDestroy(this)
 				.Subscribe(count => {
 						// A count of 3 is shown as "x3".
-						hard_coin_count_text.text = string.Format("x{0}", count);
+						egg_box_count_text.text = string.Format("x{0}", count);
 					});
 		}
 	}
