@@ -30,21 +30,21 @@ public class UILevelUpPanel : MonoBehaviour
     {
         // The level-up is applied as soon as the panel is created, so the level shown below is
         // already the new one.
-        SynoNix.Singleton<PlayerProgressionManager>.Instance.LevelUpPlayer();
+        PlayerProgressionManager.Instance.LevelUpPlayer();
         
-        playerLevelText.text = SynoNix.Singleton<PlayerProgressionManager>.Instance.PlayerLevel.Value.ToString();
+        playerLevelText.text = PlayerProgressionManager.Instance.PlayerLevel.Value.ToString();
         
         // Created first, so it is child 0 and the first card shown.
         var multiplierElement = Instantiate(rewardMultiplierElementPrefab);
         multiplierElement.transform.SetParent(rewardTransform, false);
 
-        multiplierElement.Initialize(SynoNix.Singleton<PlayerProgressionManager>.Instance.PlayerLevel.Value);
+        multiplierElement.Initialize(PlayerProgressionManager.Instance.PlayerLevel.Value);
         multiplierElement.Button.OnClickAsObservable().Subscribe(_ => OnRewardClick());
 
-        if(SynoNix.Singleton<PlayerProgressionManager>.Instance.PlayerLevel.Value >= 2)
+        if(PlayerProgressionManager.Instance.PlayerLevel.Value >= 2)
         {
             // Rewards for level N come from level data index N-2; reaching level 3 reads index 1.
-            var lastLevelData = SynoNix.Singleton<PlayerProgressionManager>.Instance.GetLevelData(SynoNix.Singleton<PlayerProgressionManager>.Instance.PlayerLevel.Value - 2);
+            var lastLevelData = PlayerProgressionManager.Instance.GetLevelData(PlayerProgressionManager.Instance.PlayerLevel.Value - 2);
             List<PlayerLevelData.Reward> rewards = lastLevelData.Rewards;
             
             foreach(PlayerLevelData.Reward reward in rewards)
@@ -78,11 +78,11 @@ public class UILevelUpPanel : MonoBehaviour
         // just destroyed. A count of 1 means that card was the last one.
         if(rewardTransform.transform.childCount <= 1)
         {
-            SynoNix.Singleton<PlayerProgressionManager>.Instance.CollectLevelUpRewards();
+            PlayerProgressionManager.Instance.CollectLevelUpRewards();
             CanvasManager.Instance.FadePanel.FadeIn(() =>
             {
                 CanvasManager.Instance.CloseLastWindow();
-                SynoNix.Singleton<GameManager>.Instance.GoHome(null);
+                GameManager.Instance.GoHome(null);
             });
         }
     }
