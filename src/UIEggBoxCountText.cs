@@ -5,9 +5,6 @@ using UniRx;
 
 public class UIEggBoxCountText : MonoBehaviour
 {
-	public UIEggBoxCountText() {
-	}
-
 	public void Awake() {
 		Text egg_box_count_text = GetComponent<Text>();
 

@@ -5,9 +5,6 @@ using UniRx;
 
 public class UIPlayerLevelText : MonoBehaviour
 {
-	public UIPlayerLevelText() {
-	}
-
 	/// <summary>
 	/// Needs a Text on the same object; it updates on every level change and is disposed with the
 	/// object.

@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class UITutorialPanel : MonoBehaviour 
 {
-	public UITutorialPanel() {
-	}
-
 	public void Awake () 
 	{
 
