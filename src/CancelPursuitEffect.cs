@@ -31,7 +31,7 @@ public class CancelPursuitEffect : ItemSpecialEffect<CancelPursuitEffectData>
 
 	public override string GetDescription(int level)
 	{
-		return SynoNix.Singleton<LocalizationManager>.Instance.GetText("ITEM_DESCRIPTION_" + TypeEffect.ToString(), dataTable [level].Damage);
+		return LocalizationManager.Instance.GetText("ITEM_DESCRIPTION_" + TypeEffect.ToString(), dataTable [level].Damage);
 	}
 
 	public override string GetLevelUpgradeDescription(int level)
@@ -39,7 +39,7 @@ public class CancelPursuitEffect : ItemSpecialEffect<CancelPursuitEffectData>
         int damage = dataTable [level].Damage;
         // Reads the previous level's row, so level must be at least 1.
         int damage_before = dataTable [level - 1].Damage;
-        return SynoNix.Singleton<LocalizationManager>.Instance.GetText("ITEM_UPGRADE_DESC_CANCELPURSUIT", damage - damage_before);
+        return LocalizationManager.Instance.GetText("ITEM_UPGRADE_DESC_CANCELPURSUIT", damage - damage_before);
 	}
 
 	public override bool StartEffect()

@@ -125,11 +125,11 @@ public class Egg : PathableObject
 			ScoreManager.Instance.AddEgg(eggCount);
 			// Mission progress counts the doubled amount, e.g. eggCount 10 with a bonus of 2
 			// reports 20.
-			Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.Egg, (int)eggCount * ScoreManager.Instance.DoubleScoreBonus.Value);
+			MissionManager.Instance.TriggerEventMission(MissionEventType.Egg, (int)eggCount * ScoreManager.Instance.DoubleScoreBonus.Value);
 
 			if (movesToPlayer)
 			{
-                Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.EggMagnet, (int)eggCount * ScoreManager.Instance.DoubleScoreBonus.Value);
+                MissionManager.Instance.TriggerEventMission(MissionEventType.EggMagnet, (int)eggCount * ScoreManager.Instance.DoubleScoreBonus.Value);
             }
 		}
 

@@ -86,7 +86,7 @@ public class GyroState : RunningState
         computed_future_position = computed_future_position + direction * Time.deltaTime * movement.Speed;
 
         float final_x_position = 0;
-        float laneSize = Singleton<OptionsManager>.Instance.Data.LaneSize;
+        float laneSize = OptionsManager.Instance.Data.LaneSize;
         
         //gyroscope
         if (mainPlayer.Input.GyroHelper.CanUseGyroscope)

@@ -63,7 +63,7 @@ public class JumpingState : RunningState
         hasUpdatedAnimator = false;
         needsToChangeState = false;
 
-        Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.InputJump, false);
+        MissionManager.Instance.TriggerEventMission(MissionEventType.InputJump, false);
         mainPlayer.PlaySound(jumpAudio, 1.0f, false);
     }
     
@@ -211,7 +211,7 @@ public class JumpingState : RunningState
     protected override void ChangeLane(bool is_right)
     {
         // Retargets the landing point to the new lane so the landing ray follows the lane change.
-        landingPosition.x = movement.CurrentLane.Value * Singleton<OptionsManager>.Instance.Data.LaneSize;
+        landingPosition.x = movement.CurrentLane.Value * OptionsManager.Instance.Data.LaneSize;
     }
     #endregion
 

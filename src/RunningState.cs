@@ -183,7 +183,7 @@ public class RunningState : PlayerState
                 RotateMesh(false);
                 GoToCurrentLane();
 
-                Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.InputLeft, false);
+                MissionManager.Instance.TriggerEventMission(MissionEventType.InputLeft, false);
             }
         }
     }
@@ -200,7 +200,7 @@ public class RunningState : PlayerState
                 RotateMesh(true);
                 GoToCurrentLane();
 
-                Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.InputRight, false);
+                MissionManager.Instance.TriggerEventMission(MissionEventType.InputRight, false);
             }
         }
     }
@@ -297,11 +297,11 @@ public class RunningState : PlayerState
     {
         CheckBonusDodge();
        // Skips the tween when already on the target lane's x.
-       if(mainPlayer.MovingTransform.localPosition.x != movement.CurrentLane.Value * Singleton<OptionsManager>.Instance.Data.LaneSize)
+       if(mainPlayer.MovingTransform.localPosition.x != movement.CurrentLane.Value * OptionsManager.Instance.Data.LaneSize)
        {
             isChangingLane = true;
             changeLaneTweener.Kill();
-            float final_x = movement.CurrentLane.Value * Singleton<OptionsManager>.Instance.Data.LaneSize;
+            float final_x = movement.CurrentLane.Value * OptionsManager.Instance.Data.LaneSize;
 
             Vector3 destination_point;
             destination_point = new Vector3();
@@ -334,7 +334,7 @@ public class RunningState : PlayerState
         isChangingLane = false;
         if (collision.gameObject.GetComponent<MovingObstacleFront>())
         {
-            Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.BumpOnMovingObstacle);
+            MissionManager.Instance.TriggerEventMission(MissionEventType.BumpOnMovingObstacle);
         }
 
         changeLaneTweener.Kill();
@@ -359,7 +359,7 @@ public class RunningState : PlayerState
             // the ray that found the obstacle, so there is no bonus.
             if (input.CurrentInputData.InputLeft)
             {
-                origin = transform.position + Vector3.up / 2 - Vector3.right * Singleton<OptionsManager>.Instance.Data.LaneSize;
+                origin = transform.position + Vector3.up / 2 - Vector3.right * OptionsManager.Instance.Data.LaneSize;
                 event_type = MissionEventType.InputLeft;
             }
             else if (input.CurrentInputData.InputDown)
@@ -369,7 +369,7 @@ public class RunningState : PlayerState
             }
             else if (input.CurrentInputData.InputRight)
             {
-                origin = transform.position + Vector3.up / 2 + Vector3.right * Singleton<OptionsManager>.Instance.Data.LaneSize;
+                origin = transform.position + Vector3.up / 2 + Vector3.right * OptionsManager.Instance.Data.LaneSize;
                 event_type = MissionEventType.InputRight;
             }
             else if (input.CurrentInputData.InputUp)
@@ -382,8 +382,8 @@ public class RunningState : PlayerState
                 // No bonus when there is no score manager.
                 if (ScoreManager.Instance != null)
                 {
-                    Singleton<MissionManager>.Instance.TriggerEventMission(event_type, true);
-                    Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.DodgeBarely);
+                    MissionManager.Instance.TriggerEventMission(event_type, true);
+                    MissionManager.Instance.TriggerEventMission(MissionEventType.DodgeBarely);
                     ScoreManager.Instance.AddScore(movement.ScoreByDodge);
                     movement.CallNextNearMiss();
                 }

@@ -47,7 +47,7 @@ public class SlidingState : RunningState
         }
 
         isGrounded = true;
-        Singleton<MissionManager>.Instance.TriggerEventMission(MissionEventType.InputSlide, false);
+        MissionManager.Instance.TriggerEventMission(MissionEventType.InputSlide, false);
     }
 
     public override void StateUpdate()

@@ -49,7 +49,7 @@ public class TutorialActionExecutor : MonoBehaviour
         }
 
         tutorial_data.Complete();
-        Singleton<PlayerProgressionManager>.Instance.CompleteTutorial(tutorial_data);
+        PlayerProgressionManager.Instance.CompleteTutorial(tutorial_data);
         // Destroy is deferred to the end of the frame, so the code below still runs.
         Destroy(gameObject);
 
