@@ -354,6 +354,13 @@ public class PowerUpTests : GameTest
 		MissionData tunnels = MissionManager.Instance.Missions.Value.Last();
 		Assert.Equal(MissionEventType.UnderATunnel, tunnels.Type);
 		Assert.True(RunUntil(() => tunnels.GetStringAmount() == "2", 40.0f));
+
+		// A hydrant laid on a tile goes back under its pool when the tile goes.
+		PooledObject hydrant = null;
+		Assert.True(RunUntil(() => (hydrant = Object.FindObjectsOfType<PooledObject>().FirstOrDefault(laid => laid.transform.parent != null && laid.transform.parent.name == "HydrantSpawner")) != null, 40.0f));
+		Tile hydrant_tile = hydrant.GetComponentInParent<Tile>();
+		Assert.True(RunUntil(() => hydrant_tile == null, 60.0f));
+		Assert.True(hydrant != null && hydrant.transform.parent.name == "Hydrant");
 		RunUntil(() => false, 3.0f);
 		Assert.True(EveryPoolHoldsItsObjectsOnce());
 	}

@@ -22,13 +22,14 @@ public static partial class GameAssets
 		// Layout tokens are <code><lane>@<z>: B block, J jump barrier, S slide bar, L long, F car
 		// coming the other way, W car going the same way (obstacle spawners with those filters);
 		// E egg line, T egg jump arc, X egg lane switch; I item spawner; P pursuer spawner; A croco
-		// attack trigger; H floor hole (6 units); G end-of-level trigger. Lane -1, 0 or 1 (x = lane *
-		// LaneSize); z from the tile start.
+		// attack trigger; H floor hole (6 units); G end-of-level trigger; Y pooled hydrant, which goes back
+		// to its pool with the tile. Lane -1, 0 or 1, the pavement -2 or 2 (x = lane * LaneSize); z from
+		// the tile start.
 		MakeTiles<Tile>(TileSize.Small, 0, false,
-			"TownEasySmall1", "B0@35 E-1@10 E1@25 I-1@45",
+			"TownEasySmall1", "B0@35 E-1@10 E1@25 I-1@45 Y-2@15",
 			"TownEasySmall2", "J-1@30 J0@30 T0@30 B1@45 E1@10");
 		MakeTiles<Tile>(TileSize.Big, 0, false,
-			"TownEasyBig1", "B-1@30 B1@30 E0@15 S0@70 E-1@60 W1@90 I0@105");
+			"TownEasyBig1", "B-1@30 B1@30 E0@15 S0@70 E-1@60 W1@90 I0@105 Y2@70");
 		MakeTiles<Tile>(TileSize.Small, 1, false,
 			"TownMediumSmall1", "B-1@25 B0@25 X0@3 J1@45 T1@45 I0@50",
 			"TownMediumSmall2", "S-1@30 S0@30 S1@30 E0@10 F-1@50");
@@ -144,6 +145,10 @@ public static partial class GameAssets
 				case 'P':
 					root.Child("PursuerSpawner", position).AddComponent<TilePursuerSpawner>();
 					break;
+				case 'Y':
+					// Under the tile when it wakes, so that it hooks the tile's prepare-destroy event.
+					root.Child("HydrantSpawner", position).AddComponent<TilePooledObjectSpawner>().pooledObjectPrefab = hydrant;
+					break;
 				case 'A':
 					GameObject attack_trigger = root.Child("PursuerAttackTrigger", new Vector3(0.0f, 0.0f, z));
 					Box(attack_trigger, new Vector3(0.0f, 1.5f, 0.0f), new Vector3(3.0f * LaneSize + 2.0f, 3.0f, 1.0f), true);
@@ -193,10 +198,9 @@ public static partial class GameAssets
 			.Set("prefabs", new DecorationMoveGameObject[] { bird })
 			.Set("instantiationDelay", 0.5f);
 
-		// A tunnel the player runs under, and a pooled hydrant on the pavement.
+		// A tunnel the player runs under.
 		GameObject town_small_b = MakeDecoration("TownDecorationSmallB", TileSize.Small).gameObject;
 		DecorationMission(town_small_b, "Tunnel", MissionEventType.UnderATunnel, 20.0f);
-		town_small_b.Child("HydrantSpawner", new Vector3(-2.0f * LaneSize, 0.0f, 15.0f)).AddComponent<TilePooledObjectSpawner>().pooledObjectPrefab = hydrant;
 
 		GameObject town_big_a = MakeDecoration("TownDecorationBigA", TileSize.Big).gameObject;
 		DecorationMission(town_big_a, "Bridge", MissionEventType.UnderABridge, 60.0f);
@@ -206,8 +210,7 @@ public static partial class GameAssets
 			.Set("prefabs", new DecorationMoveGameObject[] { bird })
 			.Set("instantiatesOnStart", true);
 
-		GameObject town_big_b = MakeDecoration("TownDecorationBigB", TileSize.Big).gameObject;
-		town_big_b.Child("HydrantSpawner", new Vector3(2.0f * LaneSize, 0.0f, 70.0f)).AddComponent<TilePooledObjectSpawner>().pooledObjectPrefab = hydrant;
+		MakeDecoration("TownDecorationBigB", TileSize.Big);
 
 		MakeDecoration("SewerDecorationSmall", TileSize.Small);
 		MakeDecoration("SewerDecorationBig", TileSize.Big);
