@@ -69,7 +69,8 @@ namespace UnityEditor
 			{
 				return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Format)) + "]";
 			}
-			if (value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(ValueType) && value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+			Type to_string_owner = value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType;
+			if (to_string_owner != typeof(ValueType) && to_string_owner != typeof(object))
 			{
 				return value.ToString();
 			}
