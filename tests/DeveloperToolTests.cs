@@ -65,10 +65,7 @@ public class DeveloperToolTests : GameTest
 	[Fact]
 	public void OptimizeTileSavesTheMergedCopyAndClearFolderRemovesItsMeshes()
 	{
-		// The editor's paths are relative to the project folder: here the test's own folder.
-		string project = Environment.CurrentDirectory;
-		Environment.CurrentDirectory = Directory.CreateDirectory(DataPath).FullName;
-		try
+		InTheProjectFolder(() =>
 		{
 			string folder = "Assets/__ChickenTown/Resources/Tiles/Town/Decoration/Small/TownDecorationSource_Optimized";
 			Assert.Equal("called LODCreator.OptimizeTile", Run("call LODCreator.OptimizeTile"));
@@ -84,19 +81,13 @@ public class DeveloperToolTests : GameTest
 
 			Run("call LODCreator.ClearFolder");
 			Assert.False(Directory.Exists(folder));
-		}
-		finally
-		{
-			Environment.CurrentDirectory = project;
-		}
+		});
 	}
 
 	[Fact]
 	public void OptimizeTileMergesATileWithBuildingsOnOneSideOnly()
 	{
-		string project = Environment.CurrentDirectory;
-		Environment.CurrentDirectory = Directory.CreateDirectory(DataPath).FullName;
-		try
+		InTheProjectFolder(() =>
 		{
 			// Both sides are set to merge, but the source tile's buildings stand on the right only.
 			Object.DestroyImmediate(GameAssets.LodSourceTile.transform.Find("Buildings/Left").gameObject);
@@ -107,6 +98,17 @@ public class DeveloperToolTests : GameTest
 			Assert.Null(copy.Find("Buildings/Left_LOD"));
 			Assert.Equal(16, copy.Find("Buildings/Right_LOD/MeshBuildings_Right_LOD_1").GetComponent<MeshFilter>().sharedMesh.vertexCount);
 			Assert.True(File.Exists("Assets/__ChickenTown/Resources/Tiles/Town/Decoration/Small/TownDecorationSource_Optimized.prefab"));
+		});
+	}
+
+	// The editor's paths are relative to the project folder: here the test's own folder.
+	private void InTheProjectFolder(Action editor_work)
+	{
+		string project = Environment.CurrentDirectory;
+		Environment.CurrentDirectory = Directory.CreateDirectory(DataPath).FullName;
+		try
+		{
+			editor_work();
 		}
 		finally
 		{
