@@ -6,7 +6,8 @@ using Xunit;
 /// <summary>
 /// A run in a development build, the tutorials done. The start tile ends at z 60. Played on
 /// TownEasySmall1 every tile, 60 long, holds six eggs in the left lane from z 10, six in the right
-/// lane from z 25, a block in the middle lane at z 35 and an item spawner in the left lane at z 45.
+/// lane from z 25, a block in the middle lane at z 35, an item spawner in the left lane at z 45 and
+/// a hydrant on the left pavement at z 15.
 /// </summary>
 public abstract class RunTest : GameTest
 {
